@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+namespace Paint
+{
+    [Serializable]
+    public class Brush
+    {
+        [Serializable]
+        public class ArrayFloats
+        {
+            public float[] array;
+        }
+
+        public bool growOnMove;
+        public int size = 10;
+        public List<ArrayFloats> original = new List<ArrayFloats>();
+        /// <summary>
+        /// Resamples the authored grid to size x size by nearest neighbour. For example, with size
+        /// 10 and 5 rows, j = 5 maps to round(0.5*4) = 2. The row count is taken from
+        /// original.Count and the column count from original[0].array, so a non-square grid needs
+        /// both to agree.
+        /// </summary>
+        public float[,] GetMatrix(int size)
+        {
+            float[,] mat = new float[size, size];
+
+            for(int j = 0; j < size; j++)
+            {
+                int __j = Mathf.RoundToInt((float)j / (float)size * (original.Count - 1));
+                for (int i = 0; i < size; i++)
+                {
+                    int __i = Mathf.RoundToInt((float)i / (float)size * (original[0].array.Length - 1));
+                    mat[j, i] = original[__i].array[__j];
+                }
+            }
+
+            return mat;
+        }
+
+    }
+}
