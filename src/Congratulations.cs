@@ -1,5 +1,4 @@
 using UnityEngine;
-using Framework.Utils;
 
 /// <summary>
 /// Plays a character animation at level congratulation, chosen by the level's train.

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Framework.Utils;
 using EvraTro;
 
 /// <summary>
@@ -71,7 +70,7 @@ public class Desplegable : Singleton<Desplegable>
 		Level.OnEnd += OnEndLevel;
 		Level.OnRestart += OnReplayLevel;
 
-		EvraTro.Menu.Lenguage.OnLenguageChange += OnLanguageChange;
+		Menu.Lenguage.OnLenguageChange += OnLanguageChange;
 
 		// If user data is not loaded yet, the language text is updated when the data arrives.
 		if (ManagerUser.READY)

@@ -31,8 +31,10 @@ public class Transition : Singleton<Transition>
     
     protected override void OnAwakeCallback()
     {
-        // Stays false unless MemoryRoutine runs, so GoToScene falls back to the fade.
+        // Stays false until MemoryRoutine has measured the free memory, so GoToScene fades until then.
         canUseTransitions = false;
+        systemMemorySize = SystemInfo.systemMemorySize;
+        StartCoroutine(MemoryRoutine());
 
         fadeColor1 = fadeColor;
         fadeColor1.a = 0f;

@@ -78,7 +78,7 @@ namespace Counting
 
         protected override void End2()
         {
-            ManagerSound.StopType(ManagerSound.AudioTypes.Game);
+            ManagerSound.StopType(ManagerSound.SoundType.EFFECT);
         }
 
         private void NextTrain()

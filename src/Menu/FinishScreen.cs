@@ -68,7 +68,7 @@ namespace Menu
 
             float animTime = 0f;
 
-            if (level.train == Level.Train.Willson)
+            if (level.train == Level.Train.Wilson)
             {
                 ticketAnimator.Play(ticketAnimationWilson);
             }

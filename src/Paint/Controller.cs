@@ -82,7 +82,7 @@ namespace Paint
 
             if (Singleton<Desplegable>.Instance != null)
             {
-                Singleton<Desplegable>.Instance.OnStartLevel();
+                Singleton<Desplegable>.Instance.OnStartLevel(null);
             }
 
             startingColor.Select();

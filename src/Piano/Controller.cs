@@ -271,7 +271,7 @@ namespace Piano{
         public void StartSong()
         {
             // Ambient audio stops before the song starts.
-            ManagerSound.StopType(ManagerSound.Type.ambient);
+            ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND);
             startSong = true;
         }
     }

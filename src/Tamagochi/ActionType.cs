@@ -1,0 +1,9 @@
+namespace Tamagochi
+{
+    public enum ActionType
+    {
+        ACTION_CLICK,
+        ACTION_DRAG,
+        ACTION_STAY
+    }
+}
