@@ -2,6 +2,7 @@
 // which animation each track plays and which ones are queued after it. Nothing is posed, played or drawn.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 
 namespace Spine
 {
@@ -106,35 +107,37 @@ namespace Spine.Unity
         }
     }
 
+    // The state of each skeleton component, kept outside the component so that a copy made by
+    // Instantiate starts with its own state instead of sharing the original's.
+    static class SkeletonStates
+    {
+        static readonly ConditionalWeakTable<object, Spine.AnimationState> states = new ConditionalWeakTable<object, Spine.AnimationState>();
+
+        public static Spine.AnimationState Get(object owner) { return states.GetValue(owner, o => new Spine.AnimationState()); }
+
+        public static void Reset(object owner) { states.Remove(owner); }
+    }
+
     /// <summary>A skeleton shown as a UI element.</summary>
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
         public SkeletonDataAsset skeletonDataAsset;
 
-        [NonSerialized] Spine.AnimationState state;
-
-        /// <summary>Made on first use and kept until Clear.</summary>
-        public Spine.AnimationState AnimationState
-        {
-            get
-            {
-                if (state == null)
-                    state = new Spine.AnimationState();
-                return state;
-            }
-        }
+        /// <summary>Made on first use and kept until Clear or Initialize(true).</summary>
+        public Spine.AnimationState AnimationState { get { return SkeletonStates.Get(this); } }
 
         /// <summary>Drops the skeleton's state: the next AnimationState is a new, empty one.</summary>
         public void Clear()
         {
-            state = null;
+            SkeletonStates.Reset(this);
         }
 
-        /// <summary>Builds the state for skeletonDataAsset; with overwrite, a state already built is replaced.</summary>
+        /// <summary>Builds the state for skeletonDataAsset; with overwrite, a state already built is replaced by an empty one.</summary>
         public void Initialize(bool overwrite)
         {
-            if (overwrite || state == null)
-                state = new Spine.AnimationState();
+            if (overwrite)
+                SkeletonStates.Reset(this);
+            SkeletonStates.Get(this);
         }
     }
 
@@ -143,17 +146,7 @@ namespace Spine.Unity
     {
         public SkeletonDataAsset skeletonDataAsset;
 
-        [NonSerialized] Spine.AnimationState state;
-
         /// <summary>Made on first use.</summary>
-        public Spine.AnimationState AnimationState
-        {
-            get
-            {
-                if (state == null)
-                    state = new Spine.AnimationState();
-                return state;
-            }
-        }
+        public Spine.AnimationState AnimationState { get { return SkeletonStates.Get(this); } }
     }
 }
