@@ -302,7 +302,7 @@ namespace UnityEngine
                 foreach (object item in (IList)v) copy.Add(MapValue(item, map));
                 return copy;
             }
-            if (type.Attributes.HasFlag(TypeAttributes.Serializable) && type.IsClass && type.Assembly != typeof(object).Assembly)
+            if (type.IsSerializable && type.IsClass && type.Assembly != typeof(object).Assembly)
             {
                 object copy = memberwiseClone.Invoke(v, null);
                 map[v] = copy;
