@@ -65,6 +65,12 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 
         public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
+
+        /// <summary>Every live component of type T on an active object.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Engine.Live<T>().FindAll(c => (c as Component).gameObject.activeInHierarchy).ToArray();
+        }
     }
 
     public sealed class GameObject : Object

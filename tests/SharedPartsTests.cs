@@ -1,0 +1,54 @@
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SharedPartsTests
+{
+    [Fact]
+    public void PartsTheScenesShareDoTheirWork()
+    {
+        BackgroundFitter fitter = null;
+        AnimationSoundEvent voice = null;
+        SpineAnimationOnClick spine = null;
+        Tool tool = null;
+        GridLayoutResize grid = null;
+        Game.Load("Parts", () =>
+        {
+            Host.Camera();
+            fitter = new GameObject("Background").AddComponent<BackgroundFitter>();
+            voice = new GameObject("Event").AddComponent<AnimationSoundEvent>();
+            voice.type = AnimationSoundEvent.Type.Narration;
+            voice.sound = Host.Clip("event_voice");
+            spine = Host.UI("Spine", null, typeof(SkeletonGraphic)).AddComponent<SpineAnimationOnClick>();
+            spine.graphicUI = spine.GetComponent<SkeletonGraphic>();
+            spine.reaction = "jump";
+            spine.idle = "idle";
+            tool = new GameObject("Tool").AddComponent<Tool>();
+            tool.animator = tool.GetComponent<Animator>();
+            GameObject layout = Host.UI("Grid", null, typeof(GridLayoutGroup));
+            for (int i = 0; i < 5; i++) Host.UI("Cell", layout.transform);
+            grid = layout.AddComponent<GridLayoutResize>();
+            grid.resizeWidthChildren = grid.vertical = true;
+            grid.cols = 2;
+        });
+        Engine.Step();
+
+        Assert.Equal(Ratios.MobileRatio, fitter.aspectRatio);
+        Assert.True(grid.finished);
+        Assert.Equal(250f, ((RectTransform)grid.transform).sizeDelta.y);
+
+        voice.PlaySound();
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip == voice.sound && s.isPlaying);
+        ManagerSound.StopType(ManagerSound.SoundType.NARRATION);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.clip == voice.sound);
+
+        spine.OnPointerDown(null);
+        Assert.Equal("jump", spine.graphicUI.AnimationState.GetCurrent(0).Animation.Name);
+        Assert.Equal("idle", spine.graphicUI.AnimationState.Queue(0)[0].Animation.Name);
+
+        tool.Select();
+        tool.Unselect();
+        Assert.Equal(new[] { "Select", "Unselect" }, tool.animator.played);
+    }
+}
