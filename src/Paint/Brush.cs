@@ -18,9 +18,9 @@ namespace Paint
         public List<ArrayFloats> original = new List<ArrayFloats>();
         /// <summary>
         /// Resamples the authored grid to size x size by nearest neighbour. For example, with size
-        /// 10 and 5 rows, j = 5 maps to round(0.5*4) = 2. The row count is taken from
-        /// original.Count and the column count from original[0].array, so a non-square grid needs
-        /// both to agree.
+        /// 10 and 5 rows, j = 5 maps to round(0.5*4) = 2. Row j reads a row of original (scaled
+        /// from original.Count) and column i a column of it (scaled from original[0].array.Length),
+        /// so the pattern keeps its orientation and a non-square grid is resampled too.
         /// </summary>
         public float[,] GetMatrix(int size)
         {
@@ -32,7 +32,7 @@ namespace Paint
                 for (int i = 0; i < size; i++)
                 {
                     int __i = Mathf.RoundToInt((float)i / (float)size * (original[0].array.Length - 1));
-                    mat[j, i] = original[__i].array[__j];
+                    mat[j, i] = original[__j].array[__i];
                 }
             }
 

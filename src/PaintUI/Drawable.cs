@@ -70,15 +70,35 @@ public class Drawable : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
 		texture.Apply();
 	}
 
+	/// <summary>
+	/// The texture is screen-sized, so the pointer's screen position is the texture pixel.
+	/// </summary>
 	public void OnPointerDown(PointerEventData data)
 	{
+		currentColors = texture.GetPixels32();
+		beginDragPos = data.position;
+		if (UsingEraser)
+			MarkPixelsToErase(beginDragPos);
+		else
+			MarkPixelsToColour(beginDragPos);
+		ApplyMarkedPixelChanges();
 	}
 
+	/// <summary>
+	/// Joins the last pixel to the current one; beginDragPos then moves on to the current pixel.
+	/// </summary>
 	public void OnDrag(PointerEventData data)
 	{
+		if (UsingEraser)
+			EraseBetween(beginDragPos, data.position);
+		else
+			ColourBetween(beginDragPos, data.position);
+		ApplyMarkedPixelChanges();
+		beginDragPos = data.position;
 	}
 	public void OnEndDrag(PointerEventData data)
 	{
+		beginDragPos = Vector2.zero;
 	}
 
     /// <summary>
@@ -145,14 +165,34 @@ public class Drawable : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
         }
     }
 
+	/// <summary>
+	/// Centres drawPattern on the point; each weight blends brushColor in (1 replaces the pixel).
+	/// </summary>
 	public void MarkPixelsToColour(Vector2 center_pixel)
 	{
 		int center_x = (int)center_pixel.x;
 		int center_y = (int)center_pixel.y;
 
-        int index = (center_y * textureWidth) + center_x;
-        Debug.Log(index + ", " + currentColors.Length);
-    }
+		int widthPattern = drawPattern.GetLength(1);
+		int heightPattern = drawPattern.GetLength(0);
+
+		for (int x = 0; x < widthPattern; x++)
+		{
+			int auxX = center_x - (int)(widthPattern * 0.5f) + x;
+			if (auxX >= textureWidth || auxX < 0)
+				continue;
+
+			for (int y = 0; y < heightPattern; y++)
+			{
+				int auxY = center_y - (int)(heightPattern * 0.5f) + y;
+				if (auxY >= textureHeight || auxY < 0)
+					continue;
+
+				int index = (auxY * textureWidth) + auxX;
+				currentColors[index] = Color.Lerp(currentColors[index], brushColor, drawPattern[y, x]);
+			}
+		}
+	}
 
 	/// <summary>
 	/// Row-major flat index; positions outside the buffer are ignored.
