@@ -89,7 +89,7 @@ public class PaintTests
         var s = c.stickerPrefab.AddComponent<Sticker>();
         s.image = Host.UI<Image>("Image", s.transform);
         s.actions = Host.UI("Actions", s.transform);
-        s.resizeChild = (RectTransform)Host.UI("Resize", s.actions.transform, typeof(StickerResize)).transform;
+        s.resizeChild = (RectTransform)Host.UI("Resize", s.actions.transform).transform;
     }
 
     static void Small(Action test)
@@ -141,6 +141,7 @@ public class PaintTests
         c.SaveDrawing();
         Assert.True(Engine.RunUntil(() => c.cameraFotoObject.activeSelf, 2));
         Assert.Equal(c.camSprite, c.cameraFotoImage.sprite);
+        Assert.Equal("Reset", c.animator.lastState);
         c.SaveDrawingShowFotoCallbackAccept();
         Assert.Equal("Save", c.animator.lastState);
         string file = Assert.Single(Directory.GetFiles(Path.Combine(pictures, "Zalsavo"), "Zalsavo*.jpg"));
