@@ -82,7 +82,7 @@ public class AreasTests
         Assert.All(areas, a => Assert.Equal(Color.white, a.image.color));
         Assert.All(areas.Where(a => a.paintable), a => Assert.False(a.button.activeSelf));
         Engine.Run(3.5f);
-        Assert.True(first == null);
+        Assert.True(first == null && c.currentDraw != null);
         Assert.Equal(0.5f, c.progressBar.contentMask.fillAmount, 3);
         Assert.Equal("in", c.areaAnimator.lastState);
         Paint(c);
@@ -96,6 +96,7 @@ public class AreasTests
     public void AWrongColourPaintsNothingAndTheLastItemEndsTheLevel()
     {
         var c = Build(5, 1);
+        Engine.Run(1.1f);
         var a = c.currentDraw.GetComponentsInChildren<Area>().First(x => x.colorId == 1);
         a.OnButtonDown();
         c.SelectColor(0);
