@@ -21,6 +21,7 @@ static class Game
     {
         if (Host.Main != null) return;
         CultureInfo.CurrentUICulture = new CultureInfo("es-ES");
+        Screen.SetResolution(1280, 720, false);
         Host.Boot(DataPath);
         File.Copy(ProfileFile, BootProfileFile);
     }

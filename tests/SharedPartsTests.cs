@@ -13,6 +13,8 @@ public class SharedPartsTests
         SpineAnimationOnClick spine = null;
         Tool tool = null;
         GridLayoutResize grid = null;
+        Screen.SetResolution(1280, 720, false);
+        Ratios.Initialize();
         Game.Load("Parts", () =>
         {
             Host.Camera();
@@ -35,6 +37,13 @@ public class SharedPartsTests
         Engine.Step();
 
         Assert.Equal(Ratios.MobileRatio, fitter.aspectRatio);
+        Screen.SetResolution(1024, 768, false);
+        Ratios.Initialize();
+        fitter = Object.Instantiate(fitter);
+        Engine.Step();
+        Assert.Equal(Ratios.TabletRatio, fitter.aspectRatio);
+        Screen.SetResolution(1280, 720, false);
+        Ratios.Initialize();
         Assert.True(grid.finished);
         Assert.Equal(250f, ((RectTransform)grid.transform).sizeDelta.y);
 
