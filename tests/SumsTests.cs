@@ -54,13 +54,17 @@ public class SumsTests
     static int good, wrong;
     static void Good(Level l) { good++; }
     static void Wrong(Level l) { wrong++; }
+    static void Listen(bool on)
+    {
+        Level.OnAnswerGood -= Good; Level.OnAnswerWrong -= Wrong;
+        if (on) { Level.OnAnswerGood += Good; Level.OnAnswerWrong += Wrong; good = wrong = 0; }
+    }
 
     [Fact]
     public void CannonSumsFillTheBarToTheEnd()
     {
         Game.Load("Sums", Build);
-        Level.OnAnswerGood += Good;
-        good = 0;
+        Listen(true);
         for (int k = 0; k < 3; k++)
         {
             int z = Sum();
@@ -78,7 +82,7 @@ public class SumsTests
             Assert.Equal("Good", c.trainAnimator.lastState);
             Assert.Equal((k + 1) / 3f, c.bar.contentMask.fillAmount, 3);
         }
-        Level.OnAnswerGood -= Good;
+        Listen(false);
         Assert.Equal(3, good);
         Assert.True(c.hand == null);
         Assert.True(c.gameFinished);
@@ -89,8 +93,7 @@ public class SumsTests
     public void CannonCapsWrongChecksResetsAndNumberButtonsAnswer()
     {
         Game.Load("Sums", Build);
-        Level.OnAnswerGood += Good; Level.OnAnswerWrong += Wrong;
-        good = wrong = 0;
+        Listen(true);
         int z = Sum();
         c.AddOne(); c.AddOne();
         Engine.Run(2.1f);
@@ -121,7 +124,7 @@ public class SumsTests
             Engine.Run(1.1f);
             z = Sum();
         }
-        Level.OnAnswerGood -= Good; Level.OnAnswerWrong -= Wrong;
+        Listen(false);
         Assert.Equal(4, good);
         Assert.True(c.gameFinished);
     }
