@@ -203,6 +203,7 @@ public static class Host
         more.showTime = 3f;
         more.showObject = UI("Button", go.transform, typeof(Image), typeof(Button));
         more.showImage = more.showObject.GetComponent<Image>();
+        more.showObject.GetComponent<Button>().onClick.AddListener(more.OpenPanel);
         more.moreAppsPanel = UI("Panel", go.transform);
         GameObject grid = UI("Grid", more.moreAppsPanel.transform, typeof(GridLayoutGroup));
         more.grid = grid.AddComponent<GridLayoutResize>();
