@@ -39,6 +39,11 @@ public class AdsTests
         ManagerAds.LoadGame("AdGame");
         Assert.True(Interstitial());
         Engine.Run(4f);
+        ManagerMoney.buyFreeAd();
+        ManagerAds.LoadGame("AdGame");
+        Assert.True(Interstitial());
+        ManagerUser.UserInfo.Advertisment = true;
+        Engine.Run(3f);
         ManagerAds.LoadGame("AdGame");
         Assert.False(Interstitial());
     }
