@@ -69,6 +69,7 @@ namespace Tamagochi
 				Vector3 toolPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 				toolPosition.z = zCoord;
 				this.tool.transform.position = toolPosition;
+				actionSteps[active_id].DragTool();
 			}
 		}
 
