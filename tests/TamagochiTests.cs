@@ -24,6 +24,7 @@ public class TamagochiTests
             new GameObject("Dog" + i, typeof(SkeletonAnimation)).transform.SetParent(c.dogParent.transform);
             var s = c.actionSteps[i] = new GameObject("Step" + i, typeof(BoxCollider2D)).AddComponent<ActionStep>();
             s.actionType = (ActionType)i; s.id = i; s.dogIndex = i; s.dragNeeded = 400; s.stayNeeded = 2; s.endWait = 1;
+            s.GetComponent<BoxCollider2D>().size = new Vector2(4, 2);
             s.toolSprite = Host.Sprite(); s.dogAnimation = "Happy" + i; s.idleDog = "Idle" + i; s.dogLoop = "";
             GameObject t = Host.UI("Tool" + i, ui, typeof(Image));
             Host.UI<Image>("Icon", t.transform);

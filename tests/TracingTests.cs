@@ -34,7 +34,7 @@ public class TracingTests
     }
 
     static void Paint(int i) { Form.instance.transform.GetChild(i).GetComponent<Segment>().OnPointerEnter(new PointerEventData(null)); }
-    static Color Color(int i) { return Form.instance.transform.GetChild(i).GetComponent<Image>().color; }
+    static Color Tint(int i) { return Form.instance.transform.GetChild(i).GetComponent<Image>().color; }
 
     [Fact]
     public void PaintingEachShapeInOrderLoadsTheNextAndEndsTheLevel()
@@ -42,12 +42,12 @@ public class TracingTests
         Game.Load("Tracing", Build);
         Form first = Form.instance;
         Assert.Equal("in", c.areaAnimator.lastState);
-        Assert.Equal(UnityEngine.Color.white, Color(0));
+        Assert.Equal(Color.white, Tint(0));
         Transform hand = c.itemParent.GetChild(c.itemParent.childCount - 1);
         Assert.True(Engine.RunUntil(() => hand.gameObject.activeSelf, 2.5f));
         Assert.Equal(first.transform.GetChild(0).position, hand.position);
         for (int i = 0; i < 4; i++) Paint(i);
-        Assert.Equal(UnityEngine.Color.green, Color(3));
+        Assert.Equal(Color.green, Tint(3));
         Assert.False(hand.gameObject.activeSelf);
         Engine.Run(1.9f);
         Assert.Equal(0.5f, c.bar.contentMask.fillAmount);
@@ -72,13 +72,13 @@ public class TracingTests
         Game.Load("Tracing", Build);
         Form first = Form.instance;
         Paint(2);
-        Assert.Equal(UnityEngine.Color.white, Color(2));
-        Assert.Equal(UnityEngine.Color.white, Color(0));
+        Assert.Equal(Color.white, Tint(2));
+        Assert.Equal(Color.white, Tint(0));
         Paint(1);
-        Assert.Equal(UnityEngine.Color.green, Color(0));
-        Assert.Equal(UnityEngine.Color.green, Color(1));
+        Assert.Equal(Color.green, Tint(0));
+        Assert.Equal(Color.green, Tint(1));
         Paint(3);
-        Assert.Equal(UnityEngine.Color.green, Color(2));
+        Assert.Equal(Color.green, Tint(2));
         Engine.Run(2.1f);
         Assert.True(first == null);
         Assert.Equal(0.5f, c.bar.contentMask.fillAmount);
