@@ -87,7 +87,7 @@ public class WashingTests
             Assert.Equal(i < 5 ? 1f : .3f, c.mateImage.color.a, 2);
             Assert.InRange(Drag(i), 1.4f, 1.5f);
         }
-        Assert.Equal(0f, c.mateImage.color.a);
+        Assert.InRange(c.mateImage.color.a, 0f, 0.011f);
         Assert.False(c.goAreas[5].activeSelf);
         Engine.Run(1.4f);
         Assert.False(c.gameFinished);

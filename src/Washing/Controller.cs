@@ -229,7 +229,6 @@ namespace Washing
 
 			if (dragAcc <= 0.05f)
 			{
-				mateImage.color = ManagerPalette.TransparentWhite;
 				Next();
 				// The last step ends the level 1.5 s later, after the final step is hidden.
 				StartCoroutine(Utils.ActionRoutine(1.5f, delegate{
