@@ -1,4 +1,3 @@
-using System;
 using Menu;
 using UnityEngine;
 using Xunit;
@@ -16,7 +15,7 @@ public class LevelTests
         Assert.Equal(1, c.score);
         Assert.Equal(played, train.played.Count);
         MenuTests.Click(MenuTests.two.gameObject);
-        Assert.Equal("Koko", train.lastState);
+        Assert.True(train.played.Count == played + 1 && train.lastState == "Koko");
         Assert.True(MenuTests.Plays(Host.Main.congratLevelVoice[0]));
 
         c.CheckAnswer();
@@ -45,11 +44,12 @@ public class LevelTests
     {
         MenuTests.Fresh(() =>
         {
+            ManagerMoney.substract(1);
             int money = ManagerMoney.Money;
             var c = MenuTests.Sums(true);
             Assert.True(Engine.RunUntil(() => Host.FinishScreen, 2f));
             Assert.True(c.gameFinished);
-            Assert.Equal(Math.Min(money + 1, Main.MaximumMoney), ManagerMoney.Money);
+            Assert.Equal(money + 1, ManagerMoney.Money);
             Assert.Equal(1, ManagerUser.GetScoreLevel("Sums").counter);
             Assert.Equal(ManagerMoney.Money, MenuTests.Saved().Money);
 

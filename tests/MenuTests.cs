@@ -42,6 +42,7 @@ public class MenuTests
         Game.Boot();
         string keep = Game.ProfileFile + ".keep";
         File.Copy(Game.ProfileFile, keep, true);
+        System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("es-ES");
         ManagerUser.DataErase();
         ManagerUser.DataLoad();
         try { body(); }
