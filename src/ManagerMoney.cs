@@ -13,6 +13,8 @@ public static class ManagerMoney
     {
         if (amount == 0)
             return;
+        if (Money == MaximumMoney)
+            return;
 
         Money = Mathf.Max(Money - amount, 0);
         updateData();

@@ -33,7 +33,7 @@ public class DropdownTests
             MenuTests.Click(d.expandedDisplay[1]);
             Assert.Equal(mute, MenuTests.Saved().Muted);
             Assert.Same(mute ? d.soundOff : d.soundOn, d.soundImage.sprite);
-            Assert.Contains(MenuTests.Ear.heard, s => s && s.clip == Host.Lobby.BackgroundClip && s.mute == mute);
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip == Host.Lobby.BackgroundClip && s.mute == mute);
         }
     }
 

@@ -10,12 +10,6 @@ using Xunit;
 
 public class MenuTests
 {
-    internal class Ear : MonoBehaviour
-    {
-        public static List<AudioSource> heard = new List<AudioSource>();
-        void Awake() { heard.Add(GetComponent<AudioSource>()); }
-    }
-
     internal static AudioClip music = Host.Clip("music", 30);
     internal static Sums.Controller sums;
     internal static Sums.Number two;
@@ -24,10 +18,9 @@ public class MenuTests
     internal static void Listen()
     {
         Game.Boot();
-        if (!Host.Main.SoundSource.GetComponent<Ear>()) Host.Main.SoundSource.AddComponent<Ear>();
     }
 
-    internal static bool Plays(AudioClip clip) { return Ear.heard.Any(s => s && s.isPlaying && s.clip == clip); }
+    internal static bool Plays(AudioClip clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip == clip); }
 
     internal static void Click(GameObject button) { button.GetComponent<Button>().onClick.Invoke(); }
 

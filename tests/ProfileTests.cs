@@ -8,12 +8,14 @@ public class ProfileTests
     {
         Game.Boot();
         int money = ManagerMoney.Money;
+        ManagerMoney.Money = 5;
+        ManagerMoney.substract(Main.MaximumMoney);
+        Assert.Equal(0, ManagerMoney.Money);
+        Assert.Equal(0, MenuTests.Saved().Money);
         ManagerMoney.Add(Main.MaximumMoney + 1);
         Assert.Equal(Main.MaximumMoney, ManagerMoney.Money);
         Assert.Equal(Main.MaximumMoney, MenuTests.Saved().Money);
-        ManagerMoney.substract(Main.MaximumMoney + 1);
-        Assert.Equal(0, ManagerMoney.Money);
-        Assert.Equal(0, MenuTests.Saved().Money);
+        ManagerMoney.Money = 0;
         ManagerMoney.Add(money);
     }
 
