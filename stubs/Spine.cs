@@ -16,13 +16,10 @@ namespace Spine
         public override string ToString() { return Name; }
     }
 
-    /// <summary>One animation placed on a track: what plays, whether it loops and its start delay.</summary>
+    /// <summary>One animation placed on a track.</summary>
     public class TrackEntry
     {
-        public int TrackIndex { get; internal set; }
         public Animation Animation { get; internal set; }
-        public bool Loop { get; set; }
-        public float Delay { get; set; }
 
         public override string ToString() { return Animation == null ? "<none>" : Animation.Name; }
     }
@@ -36,19 +33,15 @@ namespace Spine
         readonly Dictionary<int, TrackEntry> current = new Dictionary<int, TrackEntry>();
         readonly Dictionary<int, List<TrackEntry>> queued = new Dictionary<int, List<TrackEntry>>();
 
-        static TrackEntry Entry(int trackIndex, string animationName, bool loop, float delay)
+        static TrackEntry Entry(string animationName)
         {
-            if (trackIndex < 0)
-                throw new ArgumentOutOfRangeException("trackIndex", "trackIndex must be >= 0.");
-            if (animationName == null)
-                throw new ArgumentNullException("animationName");
-            return new TrackEntry { TrackIndex = trackIndex, Animation = new Animation(animationName), Loop = loop, Delay = delay };
+            return new TrackEntry { Animation = new Animation(animationName) };
         }
 
         /// <summary>Plays the animation on the track now, dropping what the track had queued.</summary>
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry e = Entry(trackIndex, animationName, loop, 0f);
+            TrackEntry e = Entry(animationName);
             current[trackIndex] = e;
             queued.Remove(trackIndex);
             return e;
@@ -57,7 +50,7 @@ namespace Spine
         /// <summary>Queues the animation after the track's last one; on an empty track it plays now.</summary>
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            TrackEntry e = Entry(trackIndex, animationName, loop, delay);
+            TrackEntry e = Entry(animationName);
             if (!current.ContainsKey(trackIndex))
             {
                 current[trackIndex] = e;
@@ -97,14 +90,6 @@ namespace Spine.Unity
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
     public class SpineAnimationAttribute : Attribute
     {
-        public string startsWith;
-        public string dataField;
-
-        public SpineAnimationAttribute(string startsWith = "", string dataField = "")
-        {
-            this.startsWith = startsWith;
-            this.dataField = dataField;
-        }
     }
 
     // The state of each skeleton component, kept outside the component so that a copy made by
@@ -144,8 +129,6 @@ namespace Spine.Unity
     /// <summary>A skeleton shown in the world.</summary>
     public class SkeletonAnimation : UnityEngine.MonoBehaviour
     {
-        public SkeletonDataAsset skeletonDataAsset;
-
         /// <summary>Made on first use.</summary>
         public Spine.AnimationState AnimationState { get { return SkeletonStates.Get(this); } }
     }

@@ -5,36 +5,21 @@ using System.Text;
 
 namespace UnityEngine
 {
-    /// <summary>A sound's format and length; the samples themselves are not kept.</summary>
+    /// <summary>A sound's length; the samples themselves are not kept.</summary>
     public class AudioClip : Object
     {
-        int sampleCount;
-        int sampleRate;
-        int channelCount;
-
         AudioClip() { }
 
-        /// <summary>Sample frames per channel.</summary>
-        public int samples { get { return sampleCount; } }
-        public int frequency { get { return sampleRate; } }
-        public int channels { get { return channelCount; } }
         /// <summary>Duration in seconds.</summary>
-        public float length { get { return sampleRate > 0 ? sampleCount / (float)sampleRate : 0f; } }
+        public float length { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            if (lengthSamples < 0 || channels < 1 || frequency < 1)
-                throw new ArgumentException("AudioClip.Create: bad length, channel count or frequency");
-            AudioClip clip = new AudioClip();
-            clip.name = name;
-            clip.sampleCount = lengthSamples;
-            clip.channelCount = channels;
-            clip.sampleRate = frequency;
-            return clip;
+            return new AudioClip { name = name, length = lengthSamples / (float)frequency };
         }
 
         /// <summary>
-        /// Reads a RIFF/WAVE file's "fmt " and "data" chunks for channels, rate and sample count.
+        /// Reads a RIFF/WAVE file's "fmt " and "data" chunks for the rate and the number of sample frames.
         /// A file that cannot be read gives a clip of length zero.
         /// </summary>
         internal static AudioClip FromWav(string name, byte[] data)
@@ -44,7 +29,7 @@ namespace UnityEngine
             if (data == null || data.Length < 12 || Tag(data, 0) != "RIFF" || Tag(data, 8) != "WAVE")
                 return clip;
 
-            int blockAlign = 0;
+            int blockAlign = 0, sampleRate = 0;
             long dataBytes = -1;
             int pos = 12;
             while (pos + 8 <= data.Length)
@@ -55,12 +40,10 @@ namespace UnityEngine
                 long available = data.Length - body;
                 if (id == "fmt " && size >= 16 && available >= 16)
                 {
-                    clip.channelCount = BitConverter.ToUInt16(data, body + 2);
-                    clip.sampleRate = (int)BitConverter.ToUInt32(data, body + 4);
+                    sampleRate = (int)BitConverter.ToUInt32(data, body + 4);
                     blockAlign = BitConverter.ToUInt16(data, body + 12);
-                    int bits = BitConverter.ToUInt16(data, body + 14);
                     if (blockAlign == 0)
-                        blockAlign = clip.channelCount * ((bits + 7) / 8);
+                        blockAlign = BitConverter.ToUInt16(data, body + 2) * ((BitConverter.ToUInt16(data, body + 14) + 7) / 8);
                 }
                 else if (id == "data")
                 {
@@ -72,8 +55,8 @@ namespace UnityEngine
                     break;
                 pos = (int)next;
             }
-            if (blockAlign > 0 && dataBytes > 0)
-                clip.sampleCount = (int)(dataBytes / blockAlign);
+            if (blockAlign > 0 && dataBytes > 0 && sampleRate > 0)
+                clip.length = dataBytes / blockAlign / (float)sampleRate;
             return clip;
         }
 
@@ -107,12 +90,6 @@ namespace UnityEngine
             started = true;
             paused = false;
             startTime = Time.time;
-        }
-
-        public void Stop()
-        {
-            started = false;
-            paused = false;
         }
 
         public void Pause()

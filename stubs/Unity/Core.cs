@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
@@ -52,15 +50,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, false); }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : (copy as Component)?.transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
 
@@ -239,8 +228,6 @@ namespace UnityEngine
 
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
@@ -273,8 +260,6 @@ namespace UnityEngine
                 if (owner != null) Engine.Refresh(owner);
             }
         }
-
-        public bool isActiveAndEnabled { get { return on && owner != null && owner.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -355,8 +340,6 @@ namespace UnityEngine
             get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
-
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -389,7 +372,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
     }
 
     public class RectTransform : Transform

@@ -91,7 +91,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -107,12 +106,11 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    /// <summary>A pointer event: where the pointer is, where it was pressed and how far it moved since the last event (screen pixels).</summary>
+    /// <summary>A pointer event: where the pointer is and where it was pressed (screen pixels).</summary>
     public class PointerEventData : BaseEventData
     {
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }

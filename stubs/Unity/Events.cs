@@ -19,12 +19,6 @@ namespace UnityEngine.Events
                 listeners.Add(call);
         }
 
-        /// <summary>Drops every registration of this listener.</summary>
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.RemoveAll(l => l == call);
-        }
-
         public void RemoveAllListeners()
         {
             listeners.Clear();

@@ -95,7 +95,7 @@ namespace UnityEngine
         {
             Color32[] result = new Color32[pixels.Length];
             for (int i = 0; i < pixels.Length; i++)
-                result[i] = ToColor32(pixels[i]);
+                result[i] = pixels[i];
             return result;
         }
 
@@ -106,7 +106,7 @@ namespace UnityEngine
             if (colors.Length < pixels.Length)
                 throw new ArgumentException("Array size must be at least width*height");
             for (int i = 0; i < pixels.Length; i++)
-                pixels[i] = ToColor(colors[i]);
+                pixels[i] = colors[i];
         }
 
         /// <summary>Would upload the pixels to the graphics card; here the pixels are already final.</summary>
@@ -189,13 +189,13 @@ namespace UnityEngine
                 int fileRow = h - 1 - y;
                 for (int x = 0; x < w; x++)
                 {
-                    Color c = pixels[y * w + x];
+                    Color32 c = pixels[y * w + x];
                     int d = (fileRow * w + x) * components;
-                    result[d] = ToByte(c.r);
-                    result[d + 1] = ToByte(c.g);
-                    result[d + 2] = ToByte(c.b);
+                    result[d] = c.r;
+                    result[d + 1] = c.g;
+                    result[d + 2] = c.b;
                     if (components == 4)
-                        result[d + 3] = ToByte(c.a);
+                        result[d + 3] = c.a;
                 }
             }
             return result;
@@ -205,21 +205,6 @@ namespace UnityEngine
         {
             if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > w || y + blockHeight > h)
                 throw new ArgumentException("Texture rectangle is out of bounds");
-        }
-
-        static byte ToByte(float v)
-        {
-            return (byte)Math.Round(Math.Clamp(v, 0f, 1f) * 255f);
-        }
-
-        static Color32 ToColor32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        static Color ToColor(Color32 c)
-        {
-            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
     }
 
@@ -264,32 +249,12 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Surface settings of a renderer: a texture with its tiling and offset, and a tint.</summary>
+    /// <summary>Surface settings of a renderer: a texture with its tiling and offset. Instantiate copies it, sharing the texture.</summary>
     public class Material : Object
     {
         public Texture mainTexture;
         public Vector2 mainTextureScale = new Vector2(1f, 1f);
         public Vector2 mainTextureOffset = new Vector2(0f, 0f);
-        public Color color = new Color(1f, 1f, 1f, 1f);
-
-        public Material() { }
-
-        public Material(Material source)
-        {
-            if (source == null)
-                return;
-            name = source.name;
-            mainTexture = source.mainTexture;
-            mainTextureScale = source.mainTextureScale;
-            mainTextureOffset = source.mainTextureOffset;
-            color = source.color;
-        }
-
-        protected internal override Object Copy()
-        {
-            // All settings are values apart from the texture, which a copied material shares.
-            return base.Copy();
-        }
     }
 
     /// <summary>Something that would be drawn; holds its material.</summary>
@@ -299,10 +264,8 @@ namespace UnityEngine
         // copied renderer (Instantiate) does not take its original's instance for its own.
         static readonly ConditionalWeakTable<Material, Renderer> instanceOwner = new ConditionalWeakTable<Material, Renderer>();
 
-        bool isEnabled = true;
         Material current;
 
-        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
         /// <summary>The material as set up, possibly shared with other renderers.</summary>
         public Material sharedMaterial
@@ -323,7 +286,7 @@ namespace UnityEngine
                 Renderer owner;
                 if (current == null || !instanceOwner.TryGetValue(current, out owner) || !ReferenceEquals(owner, this))
                 {
-                    current = current != null ? new Material(current) : new Material();
+                    current = current != null ? (Material)current.Copy() : new Material();
                     instanceOwner.AddOrUpdate(current, this);
                 }
                 return current;
@@ -349,7 +312,6 @@ namespace UnityEngine
     /// <summary>Hides the parts of other sprites that lie outside its own sprite.</summary>
     public class SpriteMask : Behaviour
     {
-        public Sprite sprite;
     }
 
     /// <summary>Counts the particles it is asked to emit; nothing is simulated.</summary>
@@ -402,11 +364,6 @@ namespace UnityEngine
             played.Add(stateName);
         }
 
-        public void Play(string stateName, int layer)
-        {
-            Play(stateName);
-        }
-
         public void SetTrigger(string name)
         {
             lastTrigger = name;
@@ -419,7 +376,6 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         /// <summary>The first live, enabled camera on an active object tagged "MainCamera"; null if none.</summary>
@@ -435,8 +391,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public float aspect { get { return Screen.width / (float)Screen.height; } }
 
         // World units per screen pixel.
         float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }

@@ -21,23 +21,11 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public static Vector2 down { get { return new Vector2(0f, -1f); } }
-        public static Vector2 left { get { return new Vector2(-1f, 0f); } }
-        public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
         [JsonIgnore] public float sqrMagnitude { get { return x * x + y * y; } }
         [JsonIgnore] public float magnitude { get { return MathF.Sqrt(x * x + y * y); } }
-        [JsonIgnore] public Vector2 normalized
-        {
-            get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
-        }
-        public void Normalize() { this = normalized; }
 
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-        public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-        public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
         public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
         {
@@ -75,23 +63,13 @@ namespace UnityEngine
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
         public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 
         [JsonIgnore] public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         [JsonIgnore] public float magnitude { get { return MathF.Sqrt(x * x + y * y + z * z); } }
-        [JsonIgnore] public Vector3 normalized
-        {
-            get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
-        }
-        public void Normalize() { this = normalized; }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -138,7 +116,6 @@ namespace UnityEngine
         {
             return Axis(0, y) * Axis(1, x) * Axis(2, z);
         }
-        public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
         static Quaternion Axis(int axis, float degrees)
         {
@@ -174,7 +151,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
-            set { this = Euler(value); }
         }
 
         static float Deg(double radians)
@@ -204,11 +180,6 @@ namespace UnityEngine
             return m > 0f ? new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m) : identity;
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : MathF.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
 
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
@@ -256,8 +227,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
         public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-        public static Color grey { get { return gray; } }
         public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
         public static Color Lerp(Color a, Color b, float t)
@@ -267,11 +236,8 @@ namespace UnityEngine
         }
 
         public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-        public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-        public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
         public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
         public static Color operator *(float d, Color a) { return a * d; }
-        public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
         public static bool operator ==(Color p, Color q)
         {
             float dr = p.r - q.r, dg = p.g - q.g, db = p.b - q.b, da = p.a - q.a;
@@ -308,53 +274,25 @@ namespace UnityEngine
 
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-        public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
     }
 
     public static class Mathf
     {
         public const float PI = 3.14159274f;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Min(params float[] v) { float m = v.Length > 0 ? v[0] : 0f; foreach (var f in v) if (f < m) m = f; return m; }
-        public static int Min(params int[] v) { int m = v.Length > 0 ? v[0] : 0; foreach (var i in v) if (i < m) m = i; return m; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Max(params float[] v) { float m = v.Length > 0 ? v[0] : 0f; foreach (var f in v) if (f > m) m = f; return m; }
-        public static int Max(params int[] v) { int m = v.Length > 0 ? v[0] : 0; foreach (var i in v) if (i > m) m = i; return m; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
-        public static float InverseLerp(float a, float b, float v) { return a != b ? Clamp01((v - a) / (b - a)) : 0f; }
         // Halves go to the even neighbour, as in the engine.
-        public static float Round(float f) { return MathF.Round(f); }
         public static int RoundToInt(float f) { return (int)MathF.Round(f); }
-        public static float Floor(float f) { return MathF.Floor(f); }
-        public static int FloorToInt(float f) { return (int)MathF.Floor(f); }
-        public static float Ceil(float f) { return MathF.Ceiling(f); }
-        public static int CeilToInt(float f) { return (int)MathF.Ceiling(f); }
         public static float Sqrt(float f) { return MathF.Sqrt(f); }
-        public static float Pow(float f, float p) { return MathF.Pow(f, p); }
-        public static float Sin(float f) { return MathF.Sin(f); }
-        public static float Cos(float f) { return MathF.Cos(f); }
-        public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
-        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-        }
-        public static float Repeat(float t, float length) { return Clamp(t - MathF.Floor(t / length) * length, 0f, length); }
-        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
     }
 
     // One generator for the whole process; InitState restarts it from a seed so a run can be repeated.
@@ -406,7 +344,6 @@ namespace UnityEngine
             }
         }
 
-        [JsonIgnore] public int length { get { return m_Keys.Length; } }
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
@@ -436,31 +373,18 @@ namespace UnityEngine
         public float height;
 
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
         public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
 
-        [JsonIgnore] public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
-        [JsonIgnore] public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
-        [JsonIgnore] public Vector2 center
-        {
-            get { return new Vector2(x + width / 2f, y + height / 2f); }
-            set { x = value.x - width / 2f; y = value.y - height / 2f; }
-        }
-        [JsonIgnore] public Vector2 min { get { return new Vector2(xMin, yMin); } }
-        [JsonIgnore] public Vector2 max { get { return new Vector2(xMax, yMax); } }
-        // Setting one edge keeps the opposite edge where it was.
-        [JsonIgnore] public float xMin { get { return Math.Min(x, x + width); } set { float m = xMax; x = value; width = m - value; } }
-        [JsonIgnore] public float yMin { get { return Math.Min(y, y + height); } set { float m = yMax; y = value; height = m - value; } }
-        [JsonIgnore] public float xMax { get { return Math.Max(x, x + width); } set { width = value - x; } }
-        [JsonIgnore] public float yMax { get { return Math.Max(y, y + height); } set { height = value - y; } }
+        [JsonIgnore] public Vector2 size { get { return new Vector2(width, height); } }
+        [JsonIgnore] public float xMin { get { return Math.Min(x, x + width); } }
+        [JsonIgnore] public float yMin { get { return Math.Min(y, y + height); } }
+        [JsonIgnore] public float xMax { get { return Math.Max(x, x + width); } }
+        [JsonIgnore] public float yMax { get { return Math.Max(y, y + height); } }
 
         // Lower edges inside, upper edges outside.
         public bool Contains(Vector2 p) { return p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax; }
-        public bool Contains(Vector3 p) { return Contains((Vector2)p); }
 
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
         public bool Equals(Rect o) { return x.Equals(o.x) && y.Equals(o.y) && width.Equals(o.width) && height.Equals(o.height); }
         public override bool Equals(object o) { return o is Rect r && Equals(r); }
         public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
@@ -471,31 +395,11 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
-        Vector3 m_Center;
-        Vector3 m_Extents;
+        public Vector3 center;
+        public Vector3 size;
 
-        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        [JsonIgnore] public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-        [JsonIgnore] public Vector3 min { get { return m_Center - m_Extents; } }
-        [JsonIgnore] public Vector3 max { get { return m_Center + m_Extents; } }
-
-        // Edges included.
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
-
-        public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
-        public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-        public bool Equals(Bounds o) { return m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents); }
-        public override bool Equals(object o) { return o is Bounds b && Equals(b); }
-        public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
-        public override string ToString() { return "Center: " + m_Center + ", Extents: " + m_Extents; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
     }
 }

@@ -513,7 +513,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; } = 1f / 60f;
         public static float time { get { return (float)timeExact; } }
-        public static float realtimeSinceStartup { get { return (float)realtimeExact; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -711,8 +710,6 @@ namespace UnityEngine.SceneManagement
         public string name { get { return data?.name; } }
 
         public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
-
-        public bool IsValid() { return data != null; }
 
         public GameObject[] GetRootGameObjects()
         {

@@ -37,21 +37,10 @@ namespace UnityEngine.UI
     /// <summary>A UI element that would be drawn: colour, pointer target flag and material.</summary>
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] Color m_Color = Color.white;
-        [SerializeField] bool m_RaycastTarget = true;
         [SerializeField] Material m_Material;
 
-        public virtual Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
-
-        public virtual bool raycastTarget
-        {
-            get { return m_RaycastTarget; }
-            set { m_RaycastTarget = value; }
-        }
+        public Color color = Color.white;
+        public bool raycastTarget = true;
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
@@ -98,15 +87,12 @@ namespace UnityEngine.UI
     /// <summary>Shows a sprite, optionally only a filled part of it.</summary>
     public class Image : MaskableGraphic
     {
-        [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        float m_AlphaHitTestMinimumThreshold;
 
-        public Sprite sprite
-        {
-            get { return m_Sprite; }
-            set { m_Sprite = value; }
-        }
+        public Sprite sprite;
+
+        /// <summary>When above 0, the pointer only hits where the sprite's alpha is at least this.</summary>
+        public float alphaHitTestMinimumThreshold;
 
         /// <summary>The shown part, from 0 to 1.</summary>
         public float fillAmount
@@ -115,27 +101,20 @@ namespace UnityEngine.UI
             set { m_FillAmount = Mathf.Clamp01(value); }
         }
 
-        /// <summary>When above 0, the pointer only hits where the sprite's alpha is at least this.</summary>
-        public float alphaHitTestMinimumThreshold
-        {
-            get { return m_AlphaHitTestMinimumThreshold; }
-            set { m_AlphaHitTestMinimumThreshold = value; }
-        }
-
         internal override bool HitsScreenPoint(Vector2 point)
         {
             Rect r;
             if (!ScreenRect(out r) || !r.Contains(point))
                 return false;
-            if (m_AlphaHitTestMinimumThreshold <= 0f || m_Sprite == null || m_Sprite.texture == null)
+            if (alphaHitTestMinimumThreshold <= 0f || sprite == null || sprite.texture == null)
                 return true;
             // The sprite is stretched over the rectangle; read the texel under the point.
-            Rect tr = m_Sprite.textureRect;
+            Rect tr = sprite.textureRect;
             float u = r.width != 0f ? (point.x - r.x) / r.width : 0f;
             float v = r.height != 0f ? (point.y - r.y) / r.height : 0f;
-            int px = Mathf.Clamp((int)(tr.x + u * tr.width), 0, m_Sprite.texture.width - 1);
-            int py = Mathf.Clamp((int)(tr.y + v * tr.height), 0, m_Sprite.texture.height - 1);
-            return m_Sprite.texture.GetPixel(px, py).a >= m_AlphaHitTestMinimumThreshold;
+            int px = Mathf.Clamp((int)(tr.x + u * tr.width), 0, sprite.texture.width - 1);
+            int py = Mathf.Clamp((int)(tr.y + v * tr.height), 0, sprite.texture.height - 1);
+            return sprite.texture.GetPixel(px, py).a >= alphaHitTestMinimumThreshold;
         }
     }
 
@@ -154,83 +133,34 @@ namespace UnityEngine.UI
     /// <summary>A UI control that can be switched off.</summary>
     public class Selectable : UIBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable = true;
     }
 
-    /// <summary>A clickable control: a click on an active, interactable button calls onClick.</summary>
-    public class Button : Selectable, IPointerClickHandler
+    /// <summary>A clickable control; the host or a test calls onClick.</summary>
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (isActiveAndEnabled && interactable)
-                m_OnClick.Invoke();
-        }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     /// <summary>Lays children out in a grid (here only the cell size and spacing are kept).</summary>
     public class GridLayoutGroup : UIBehaviour
     {
-        [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
-        [SerializeField] Vector2 m_Spacing = Vector2.zero;
-
-        public Vector2 cellSize
-        {
-            get { return m_CellSize; }
-            set { m_CellSize = value; }
-        }
-
-        public Vector2 spacing
-        {
-            get { return m_Spacing; }
-            set { m_Spacing = value; }
-        }
+        public Vector2 cellSize = new Vector2(100f, 100f);
+        public Vector2 spacing;
     }
 
     /// <summary>Keeps an element at a width/height ratio (here only the ratio is kept).</summary>
     public class AspectRatioFitter : UIBehaviour
     {
-        [SerializeField] float m_AspectRatio = 1f;
-
-        public float aspectRatio
-        {
-            get { return m_AspectRatio; }
-            set { m_AspectRatio = value; }
-        }
+        public float aspectRatio = 1f;
     }
 
-    /// <summary>A scrollable area (here only the allowed directions are kept).</summary>
+    /// <summary>A scrollable area (here only whether it scrolls vertically is kept).</summary>
     public class ScrollRect : UIBehaviour
     {
-        [SerializeField] bool m_Horizontal = true;
-        [SerializeField] bool m_Vertical = true;
-
-        public bool horizontal
-        {
-            get { return m_Horizontal; }
-            set { m_Horizontal = value; }
-        }
-
-        public bool vertical
-        {
-            get { return m_Vertical; }
-            set { m_Vertical = value; }
-        }
+        public bool vertical = true;
     }
 }
