@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using AppodealAds.Unity.Api;
 using UnityEngine;
@@ -7,9 +6,6 @@ using Xunit;
 
 public class AdsTests
 {
-    readonly List<string> log = new List<string>();
-    void Log(string s, string t, LogType l) { log.Add(s); }
-
     static bool Interstitial() { return Appodeal.isLoaded(Appodeal.INTERSTITIAL); }
 
     [Fact]
@@ -27,9 +23,7 @@ public class AdsTests
         Game.Load("Menu", null);
         Assert.True(Host.MoreApps.showObject.activeSelf);
         Appodeal.SetLoadedForTest(Appodeal.INTERSTITIAL, true);
-        Application.logMessageReceived += Log;
-        Host.Menu.PlayGame("AdGame");
-        Application.logMessageReceived -= Log;
+        var log = Game.Logged(() => Host.Menu.PlayGame("AdGame"));
         float shown = Time.time;
         Assert.Equal(new[] { "Interstitial closed", "Loading: AdGame" }, log.Where(s => s == "Interstitial closed" || s.StartsWith("Loading")));
         Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "AdGame", 5f));

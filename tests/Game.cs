@@ -1,6 +1,7 @@
 // Boots the game once per test run, as the host does, and builds the parts that many scenes share
 // with the values a designer would set.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using UnityEngine;
@@ -38,6 +39,17 @@ static class Game
         SceneManager.LoadScene(name);
         Engine.Step();
         ManagerScenes.activeScene = SceneManager.GetActiveScene().name;
+    }
+
+    /// <summary>The lines the game logs while body runs.</summary>
+    public static List<string> Logged(Action body)
+    {
+        var lines = new List<string>();
+        Application.LogCallback log = (line, stack, type) => lines.Add(line);
+        Application.logMessageReceived += log;
+        try { body(); }
+        finally { Application.logMessageReceived -= log; }
+        return lines;
     }
 
     public static ProgressBar Bar(Transform parent = null)

@@ -6,8 +6,6 @@ using Xunit;
 
 public class MoreAppsTests
 {
-    readonly List<string> log = new List<string>();
-    void Log(string s, string t, LogType l) { log.Add(s); }
 
     static string Title(Transform t) { return t.GetChild(0).GetChild(1).GetComponent<Text>().text; }
 
@@ -36,10 +34,11 @@ public class MoreAppsTests
         m.ShowBanner();
         Assert.True(m.bannerObject.activeSelf);
         Assert.Same(m.appsPanel[1].banner, m.bannerObject.GetComponentInChildren<Image>().sprite);
-        Application.logMessageReceived += Log;
-        m.bannerObject.GetComponent<Button>().onClick.Invoke();
-        items["farmfriends"].GetComponent<Button>().onClick.Invoke();
-        Application.logMessageReceived -= Log;
+        var log = Game.Logged(() =>
+        {
+            m.bannerObject.GetComponent<Button>().onClick.Invoke();
+            items["farmfriends"].GetComponent<Button>().onClick.Invoke();
+        });
         Assert.Equal(new[] { "spacepuzzles", "farmfriends" }.Select(a => "Application.OpenURL: https://play.google.com/store/apps/details?id=com.example." + a), log);
         m.ClosePanel();
         m.bannerObject.SetActive(false);
@@ -49,20 +48,21 @@ public class MoreAppsTests
     public void MissingFeedIsRetriedAndNothingShows()
     {
         MoreAppsButton m = null;
-        Application.logMessageReceived += Log;
-        Game.Load("MoreAppsMissing", () =>
+        var log = Game.Logged(() =>
         {
-            m = Host.UI<MoreAppsButton>("MoreApps", null);
-            m.uriButton = m.uriPopup = "file:moreapps/missing.xml";
-            m.showTime = 3f;
-            m.showObject = Host.UI("Button", m.transform, typeof(Image));
-            m.showImage = m.showObject.GetComponent<Image>();
-            m.moreAppsPanel = Host.UI("Panel", m.transform);
-            m.appHolderTemplate = Host.UI("App", m.moreAppsPanel.transform);
-            m.bannerObject = Host.UI("Banner", m.transform);
+            Game.Load("MoreAppsMissing", () =>
+            {
+                m = Host.UI<MoreAppsButton>("MoreApps", null);
+                m.uriButton = m.uriPopup = "file:moreapps/missing.xml";
+                m.showTime = 3f;
+                m.showObject = Host.UI("Button", m.transform, typeof(Image));
+                m.showImage = m.showObject.GetComponent<Image>();
+                m.moreAppsPanel = Host.UI("Panel", m.transform);
+                m.appHolderTemplate = Host.UI("App", m.moreAppsPanel.transform);
+                m.bannerObject = Host.UI("Banner", m.transform);
+            });
+            Engine.Run(9f);
         });
-        Engine.Run(9f);
-        Application.logMessageReceived -= Log;
         Assert.True(log.Count(s => s.StartsWith("Error downloading more apps")) >= 2);
         Assert.Empty(m.appsButton);
         Assert.Empty(m.appsPanel);
