@@ -26,7 +26,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int loading;
         static bool inFrame;
 
@@ -97,7 +97,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + ":" + name;
+            var key = (type, name);
             if (methods.TryGetValue(key, out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
