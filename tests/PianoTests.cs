@@ -9,7 +9,7 @@ public class PianoTests
 {
     static Piano.Controller c;
 
-    static void Build()
+    static void Build(bool free = false)
     {
         Game.Load("Piano", () =>
         {
@@ -37,6 +37,7 @@ public class PianoTests
             c.startPosition.position = new Vector3(0, 4);
             c.progressBar = Game.Bar(ui);
             c.loseScreen = Host.UI("Lose", ui);
+            c.freeMode = free;
             c.noteSpeed = 4; c.goodDistance = 0.3f; c.soonDistance = 1;
             c.gameNegraDuration = 0.25f; c.playSongNegraDuration = 0.1f; c.correctNoteStars = 2;
         });
@@ -92,5 +93,19 @@ public class PianoTests
         Assert.Equal(1, wrong);
         Assert.True(half > 0);
         Assert.Equal(3 * half, c.progressBar.contentMask.fillAmount, 3);
+    }
+
+    [Fact]
+    public void FreeModeKeysPlayTheirNotesUnjudged()
+    {
+        Build(true);
+        int wrong = 0;
+        Level.LevelEvent w = l => wrong++;
+        Level.OnAnswerWrong += w;
+        Engine.Step();
+        c.keys[0].KeyDown(); c.keys[4].KeyDown();
+        Level.OnAnswerWrong -= w;
+        Assert.Equal(0, wrong);
+        Assert.True(MenuTests.Plays(c.noteSounds[0]) && MenuTests.Plays(c.noteSounds[4]));
     }
 }

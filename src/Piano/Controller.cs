@@ -104,6 +104,13 @@ namespace Piano{
         {
             Debug.Log("Key pressed in controller: " + id);
 
+            // Free mode plays the key's note without judging it.
+            if (freeMode)
+            {
+                ManagerSound.PlayEffect(noteSounds[id]);
+                return;
+            }
+
             // Distance is measured to keyPositions[0].y, so all keys are taken to share one hit
             // line.
             if (activeNotes.Count > 0 && activeNotes[0].id == id)
