@@ -19,6 +19,7 @@ public class AreasTests
             a.colorId = id;
             a.paintable = id >= 0;
             a.button = Host.UI("Button", a.transform, typeof(Image), typeof(Button));
+            a.button.GetComponent<Button>().onClick.AddListener(a.OnButtonDown);
             Host.UI<Text>("Label", a.transform);
         }
         return d;
@@ -60,7 +61,7 @@ public class AreasTests
         foreach (var a in c.currentDraw.GetComponentsInChildren<Area>().Where(a => !a.painted))
         {
             c.SelectColor(int.Parse(a.text.text) - 1);
-            a.OnButtonDown();
+            a.button.GetComponent<Button>().onClick.Invoke();
         }
     }
 

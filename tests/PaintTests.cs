@@ -90,6 +90,7 @@ public class PaintTests
         s.image = Host.UI<Image>("Image", s.transform);
         s.actions = Host.UI("Actions", s.transform);
         s.resizeChild = (RectTransform)Host.UI("Resize", s.actions.transform).transform;
+        Host.UI<Button>("Close", s.actions.transform).onClick.AddListener(s.CloseCallback);
     }
 
     static void Small(Action test)
@@ -121,7 +122,11 @@ public class PaintTests
         for (int x = 40; x <= 120; x += 8) Assert.Equal(Color.clear, tex.GetPixel(x, 59));
 
         Tap(sticker);
-        Assert.Equal(sticker.sprite, c.stickersParent.GetComponentInChildren<Sticker>().image.sprite);
+        Sticker placed = c.stickersParent.GetComponentInChildren<Sticker>();
+        Assert.Equal(sticker.sprite, placed.image.sprite);
+        placed.GetComponentInChildren<Button>().onClick.Invoke();
+        Assert.True(placed == null && c.stickerPrefab != null);
+        Tap(sticker);
         Tap(back);
         Assert.Equal(back.sprite, c.background.sprite);
         Assert.Equal(Color.green, c.background.color);

@@ -207,7 +207,7 @@ namespace UnityEngine
         }
 
         /// <summary>Instantiate: copies a GameObject with its children and components, pointing every
-        /// reference that led inside the original at the copy; other objects copy themselves.</summary>
+        /// reference and listener that led inside the original at the copy; other objects copy themselves.</summary>
         internal static Object Clone(Object original, Transform parent, bool underParent)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
@@ -285,6 +285,9 @@ namespace UnityEngine
         {
             if (v == null) return null;
             if (map.TryGetValue(v, out object mapped)) return mapped;
+            // A listener set on an object inside the original calls that object's copy.
+            if (v is Delegate d && d.Target != null && map.TryGetValue(d.Target, out object target))
+                return Delegate.CreateDelegate(d.GetType(), target, d.Method);
             if (v is Object || v is string || v is Delegate || v is Type) return v;
             Type type = v.GetType();
             if (v is Array array)
