@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent, true); }
 
-        public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
 
         public static void DontDestroyOnLoad(Object target) { Engine.KeepOnLoad(target); }
 

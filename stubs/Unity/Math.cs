@@ -278,8 +278,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = 3.14159274f;
-
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Min(float a, float b) { return a < b ? a : b; }
@@ -295,12 +293,10 @@ namespace UnityEngine
         public static float Sqrt(float f) { return MathF.Sqrt(f); }
     }
 
-    // One generator for the whole process; InitState restarts it from a seed so a run can be repeated.
+    // One generator for the whole process.
     public static class Random
     {
         static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         // In [min, max); min when the range is empty.
         public static int Range(int min, int max)

@@ -25,7 +25,6 @@ namespace UnityEngine
         internal static readonly List<Component> components = new List<Component>();
         static readonly List<Routine> routines = new List<Routine>();
         static readonly List<Object> toDestroy = new List<Object>();
-        static readonly List<KeyValuePair<Object, float>> timedDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static int loading;
         static bool inFrame;
@@ -38,8 +37,6 @@ namespace UnityEngine
             inFrame = true;
             Time.Advance(deltaTime);
             SceneManager.ProcessPending();
-            foreach (var pair in timedDestroy.ToArray())
-                if (pair.Value <= Time.time) { timedDestroy.Remove(pair); DestroyNow(pair.Key); }
 
             bool any = true;
             while (any)
@@ -146,11 +143,10 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray()) Refresh(child.gameObject);
         }
 
-        internal static void Destroy(Object obj, float t)
+        internal static void Destroy(Object obj)
         {
             if (obj is null || obj.destroyed) return;
-            if (t > 0f) timedDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
-            else if (!inFrame) DestroyNow(obj);
+            if (!inFrame) DestroyNow(obj);
             else if (!toDestroy.Contains(obj)) toDestroy.Add(obj);
         }
 
@@ -513,7 +509,6 @@ namespace UnityEngine
     {
         internal static double timeExact, realtimeExact;
 
-        public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; } = 1f / 60f;
         public static float time { get { return (float)timeExact; } }
         public static int frameCount { get; private set; }
@@ -521,7 +516,7 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            deltaTime = dt * timeScale;
+            deltaTime = dt;
             timeExact += deltaTime;
             realtimeExact += dt;
         }
@@ -584,8 +579,8 @@ namespace UnityEngine
         public static string persistentDataPath { get; set; } =
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Game");
 
-        /// <summary>The game's bundle identifier, as the player settings give it.</summary>
-        public static string identifier { get; set; } = "com.example.trains";
+        /// <summary>The game's bundle identifier, set by the host as the player settings give it.</summary>
+        public static string identifier { get; set; }
 
         public static SystemLanguage systemLanguage
         {
@@ -666,16 +661,7 @@ namespace UnityEngine
             switch (Path.GetExtension(file).ToLowerInvariant())
             {
                 case ".wav": asset = AudioClip.FromWav(name, File.ReadAllBytes(file)); break;
-                case ".png":
-                case ".jpg":
-                    var texture = new Texture2D(2, 2);
-                    texture.LoadImage(File.ReadAllBytes(file));
-                    asset = texture;
-                    break;
-                case ".txt":
                 case ".json":
-                case ".xml":
-                case ".bytes":
                     asset = new TextAsset(File.ReadAllText(file));
                     break;
                 default: return null;

@@ -69,9 +69,6 @@ namespace UnityEngine
             return Path.GetFullPath(rest);
         }
 
-        /// <summary>The downloaded bytes; empty after an error.</summary>
-        public byte[] bytes { get { return data; } }
-
         /// <summary>The downloaded bytes as UTF-8 text (a leading byte-order mark is skipped).</summary>
         public string text
         {
