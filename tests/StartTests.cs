@@ -22,4 +22,31 @@ public class StartTests
         Assert.True(Host.Transition.canUseTransitions);
         Assert.Equal("In", Host.Transition.transitionsAnimator.played[0]);
     }
+
+    [Fact]
+    public void WithTooLittleFreeMemoryTheSceneIsReachedThroughTheFade()
+    {
+        Game.Load("Lobby", null);
+        Transition t = Host.Transition;
+        int keep = t.maxMemoryTransition;
+        t.maxMemoryTransition = t.systemMemorySize;
+        try
+        {
+            t.StartCoroutine("MemoryRoutine");
+            Engine.Step();
+            var log = Game.Logged(() =>
+            {
+                t.GoToScene("Menu");
+                Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "Menu", 5f));
+                Assert.False(t.transitionsPanel.activeSelf);
+            });
+            Assert.Contains("Transition: GoToScene FADE", log);
+        }
+        finally
+        {
+            t.maxMemoryTransition = keep;
+            t.StartCoroutine("MemoryRoutine");
+            Engine.Step();
+        }
+    }
 }
