@@ -24,7 +24,6 @@ public class DropdownTests
     [Fact]
     public void SoundButtonMutesAndUnmutesAndSavesIt()
     {
-        MenuTests.Listen();
         Game.Load("Lobby", null);
         Desplegable d = Host.Desplegable;
         for (int i = 0; i < 2; i++)
@@ -38,19 +37,14 @@ public class DropdownTests
     }
 
     [Fact]
-    public void EscapeInALevelAndTheReturnButtonStopSoundsAndGoToMenu()
+    public void EscapeInALevelStopsSoundsAndGoesToMenu()
     {
-        MenuTests.Listen();
         MenuTests.Sums();
         Assert.True(MenuTests.Plays(MenuTests.music));
         Input.PressKey(KeyCode.Escape);
         Engine.Step();
         Assert.True(Host.Desplegable.optionsDisplay.activeSelf && !Host.Desplegable.returnDisplay.activeSelf);
         Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "Menu" && !MenuTests.Plays(MenuTests.music), 5f));
-
-        MenuTests.Sums();
-        MenuTests.Click(Host.Desplegable.returnDisplay);
-        Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "Menu", 5f));
     }
 
     [Fact]

@@ -38,7 +38,6 @@ static class Game
         if (build != null) SceneManager.Register(name, build);
         SceneManager.LoadScene(name);
         Engine.Step();
-        ManagerScenes.activeScene = SceneManager.GetActiveScene().name;
     }
 
     /// <summary>The lines the game logs while body runs.</summary>

@@ -9,7 +9,6 @@ public class LanguageTests
     [Fact]
     public void ChosenLanguageIsSavedShownNarratedAndTheSceneReloads()
     {
-        MenuTests.Listen();
         Game.Load("Lobby", null);
         Lobby lobby = Host.Lobby;
         MenuTests.Click(Host.Desplegable.expandedDisplay[0]);

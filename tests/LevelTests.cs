@@ -7,7 +7,6 @@ public class LevelTests
     [Fact]
     public void ScoreCongratulatesWrongAnswerFlashesAndLastLifeEnds()
     {
-        MenuTests.Listen();
         var c = MenuTests.Sums();
         Animator train = Host.Congratulations.areaAnimator;
         int played = train.played.Count;

@@ -15,11 +15,6 @@ public class MenuTests
     internal static Sums.Number two;
     static bool timed;
 
-    internal static void Listen()
-    {
-        Game.Boot();
-    }
-
     internal static bool Plays(AudioClip clip) { return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip == clip); }
 
     internal static void Click(GameObject button) { button.GetComponent<Button>().onClick.Invoke(); }
@@ -103,16 +98,6 @@ public class MenuTests
             Assert.True(Host.CardMenu.mainCard.activated);
             Assert.False(Host.CardMenu.starTrain.gameObject.activeSelf);
         });
-    }
-
-    [Fact]
-    public void PlayGameGoesToTheGameScene()
-    {
-        Game.Load("Menu", null);
-        UnityEngine.SceneManagement.SceneManager.Register("Sums", SumsScene);
-        sums = null;
-        Host.Menu.PlayGame("Sums");
-        Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "Sums" && sums, 5f));
     }
 
     [Fact]

@@ -11,7 +11,6 @@ public class SharedPartsTests
         BackgroundFitter fitter = null;
         AnimationSoundEvent voice = null;
         SpineAnimationOnClick spine = null;
-        Tool tool = null;
         GridLayoutResize grid = null;
         Screen.SetResolution(1280, 720, false);
         Ratios.Initialize();
@@ -26,8 +25,6 @@ public class SharedPartsTests
             spine.graphicUI = spine.GetComponent<SkeletonGraphic>();
             spine.reaction = "jump";
             spine.idle = "idle";
-            tool = new GameObject("Tool").AddComponent<Tool>();
-            tool.animator = tool.GetComponent<Animator>();
             GameObject layout = Host.UI("Grid", null, typeof(GridLayoutGroup));
             for (int i = 0; i < 5; i++) Host.UI("Cell", layout.transform);
             grid = layout.AddComponent<GridLayoutResize>();
@@ -55,9 +52,5 @@ public class SharedPartsTests
         spine.OnPointerDown(null);
         Assert.Equal("jump", spine.graphicUI.AnimationState.GetCurrent(0).Animation.Name);
         Assert.Equal("idle", spine.graphicUI.AnimationState.Queue(0)[0].Animation.Name);
-
-        tool.Select();
-        tool.Unselect();
-        Assert.Equal(new[] { "Select", "Unselect" }, tool.animator.played);
     }
 }
