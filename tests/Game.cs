@@ -27,12 +27,14 @@ static class Game
         File.Copy(ProfileFile, BootProfileFile);
     }
 
-    /// <summary>Lets what the last test left running (fades, transitions) settle, then registers a
-    /// scene's builder and shows the scene, as the game does by name.</summary>
+    /// <summary>Lets what the last test left running (fades, transitions, a level that ends on its
+    /// own and goes through its finish screen) settle, then registers a scene's builder and shows
+    /// the scene, as the game does by name.</summary>
     public static void Load(string name, Action build)
     {
         Boot();
         Engine.Run(4f);
+        Engine.RunUntil(() => Host.FinishScreen == null && !Host.Transition.transitionsPanel.activeSelf, 10f);
         Input.SetMouseButton(0, false);
         Engine.Step();
         if (build != null) SceneManager.Register(name, build);

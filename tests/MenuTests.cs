@@ -24,10 +24,11 @@ public class MenuTests
         using (FileStream file = File.OpenRead(Game.ProfileFile)) return (User)new BinaryFormatter().Deserialize(file);
     }
 
-    /// <summary>Runs body on a new profile, then loads back the one saved before.</summary>
+    /// <summary>Runs body on a new profile, then loads back the one saved before. The last test's
+    /// scene is first left for the Lobby, so nothing it left running writes to the new profile.</summary>
     internal static void Fresh(Action body)
     {
-        Game.Boot();
+        Game.Load("Lobby", null);
         string keep = Game.ProfileFile + ".keep";
         File.Copy(Game.ProfileFile, keep, true);
         System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("es-ES");
