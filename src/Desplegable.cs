@@ -206,8 +206,9 @@ public class Desplegable : Singleton<Desplegable>
 		// move the views and positions 
 		for (int i = 0; i < expandedPos.Length; i ++)
 		{
-			// Each item slides from where it is into the options button and is then hidden.
-			StartCoroutine(FollowRoutine(expandedDisplay[i].transform, expandedDisplay[i].transform.position, optionsPos.transform, false));
+			// Each shown item slides from where it is into the options button and is then hidden.
+			if (expandedDisplay[i].activeSelf)
+				StartCoroutine(FollowRoutine(expandedDisplay[i].transform, expandedDisplay[i].transform.position, optionsPos.transform, false));
 			expandedPos[i].SetActive(false);
 			
 		}

@@ -44,15 +44,15 @@ public class GridLayoutResize : MonoBehaviour
 
             if (vertical)
             {
-                // Size is (cell + spacing) * children / cols in float math. For example, cell 100,
-                // spacing 10, 6 children and 2 cols give 330, while 5 children give 275 rather
-                // than a whole extra row. cols and rows must be nonzero.
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ((layout.cellSize.y + layout.spacing.y) * childrens / cols));    
+                // Size is (cell + spacing) per row, counting a partly filled last row. For example,
+                // cell 100, spacing 10 and 2 cols give 330 for 5 or 6 children. cols and rows must
+                // be nonzero.
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ((layout.cellSize.y + layout.spacing.y) * ((childrens + cols - 1) / cols)));    
             }
 
             if (horizontal)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((layout.cellSize.x + layout.spacing.x) * childrens / rows));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((layout.cellSize.x + layout.spacing.x) * ((childrens + rows - 1) / rows)));
             }
         }
 
@@ -72,12 +72,12 @@ public class GridLayoutResize : MonoBehaviour
 
             if (vertical)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ((layout.cellSize.y + layout.spacing.y) * childrens / cols));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ((layout.cellSize.y + layout.spacing.y) * ((childrens + cols - 1) / cols)));
             }
 
             if (horizontal)
             {
-                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((layout.cellSize.x + layout.spacing.x) * childrens / rows));
+                rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, ((layout.cellSize.x + layout.spacing.x) * ((childrens + rows - 1) / rows)));
             }
         }
 

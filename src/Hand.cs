@@ -16,7 +16,7 @@ public class Hand : MonoBehaviour
     /// it, so only the latest step can be stopped.
     /// </summary>
     private IEnumerator routine;
-    public AnimationCurve moveCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+    public AnimationCurve moveCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
     public class Pair
     {
@@ -55,8 +55,7 @@ public class Hand : MonoBehaviour
         float t = 0;
 
         // Time is advanced after the yield, so the first frame stays at the start and the last can
-        // overshoot; with moveCurve at 1 the position is the target as soon as the curve returns
-        // 1.
+        // overshoot; the position is the target as soon as the curve returns 1.
         while (t < time)
         {
             yield return null;
@@ -108,6 +107,8 @@ public class Hand : MonoBehaviour
 
             if (delay != 0)
                 yield return new WaitForSeconds(delay);
+            else
+                yield return null;
         }
     }
 

@@ -208,7 +208,12 @@ public class ManagerAds : MonoBehaviour, IInterstitialAdListener, IRewardedVideo
 
         if (ManagerUser.UserInfo.Advertisment && IsInterstitialReady())
         {
-            ShowInterstitial(PLACEMENT_BEFORE_GAME);
+            // No close callback comes when the ad is not shown, so the scene loads now.
+            if (!ShowInterstitial(PLACEMENT_BEFORE_GAME))
+            {
+                adCallback();
+                adCallback = null;
+            }
         } else
         {
             Debug.Log("Interstitial is not ready yet");
@@ -322,6 +327,6 @@ public class ManagerAds : MonoBehaviour, IInterstitialAdListener, IRewardedVideo
         Debug.Log("Reward gained: " + videoReward);
         ManagerMoney.Add(videoReward);
 
-        AnalyticsEvent.ItemAcquired (AcquisitionType.Soft, "Store", 100f, "rewardedVideo", "idk_dude");
+        AnalyticsEvent.ItemAcquired (AcquisitionType.Soft, "Store", videoReward, "rewardedVideo", "idk_dude");
     }
 }

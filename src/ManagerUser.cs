@@ -28,6 +28,10 @@ public static class ManagerUser {
 		FileStream file = File.Create(filePath);
 		bf.Serialize(file, UserInfo);
 		file.Close ();
+
+		if (OnDataSave != null) {
+			OnDataSave.Invoke (UserInfo);
+		}
 	}
 
 	public static User DataLoad () {
@@ -60,7 +64,7 @@ public static class ManagerUser {
 		}
 		else {
 			BinaryFormatter bf = new BinaryFormatter();
-			FileStream file = File.Open(filePath, FileMode.Open);
+			using FileStream file = File.Open(filePath, FileMode.Open);
 
 			UserInfo = (User)bf.Deserialize(file);
 

@@ -44,7 +44,7 @@ public class MoreAppsButton : MonoBehaviour {
 
 		Debug.Log ("Downloading more apps...");
 
-		var www = new WWW (uriButton);
+		using var www = new WWW (uriButton);
 		yield return www;
 
 		if (string.IsNullOrEmpty (www.error)) {

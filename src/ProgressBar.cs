@@ -29,7 +29,7 @@ public class ProgressBar : MonoBehaviour
 
     public float cycleTime = 5f;
     public float fillSpeedTime = .5f;
-    public AnimationCurve fillCurve = AnimationCurve.Linear(0f, 1f, 1f, 1f);
+    public AnimationCurve fillCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
 
     public enum Direction
     {

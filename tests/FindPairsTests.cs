@@ -73,7 +73,7 @@ public class FindPairsTests
         Assert.Equal(points + 100, Wallet.instance.points);
         Assert.True(Engine.RunUntil(() => Host.FinishScreen != null, 3));
         Assert.True(c.gameFinished);
-        Assert.Equal(1f, c.bar.contentMask.fillAmount);
+        Assert.True(Engine.RunUntil(() => c.bar.contentMask.fillAmount == 1f, 1));
         Assert.All(c.cards.Where(g => g.activeSelf), g => Assert.True(g.GetComponent<Card>().front.activeSelf));
         Assert.Equal(Math.Min(money + 1, ManagerMoney.MaximumMoney), ManagerMoney.Money);
         Assert.True(Engine.RunUntil(() => ManagerScenes.activeScene == "Menu" || Host.FinishScreen.replayTransform.activeSelf, 10));

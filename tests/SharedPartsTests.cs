@@ -42,7 +42,16 @@ public class SharedPartsTests
         Screen.SetResolution(1280, 720, false);
         Ratios.Initialize();
         Assert.True(grid.finished);
-        Assert.Equal(250f, ((RectTransform)grid.transform).sizeDelta.y);
+        Assert.Equal(300f, ((RectTransform)grid.transform).sizeDelta.y);
+
+        // A tutorial hand parked on a one-point path lets the frame end.
+        Hand hand = Game.Hand();
+        Assert.True(System.Threading.Tasks.Task.Run(() =>
+        {
+            hand.HoldAndTrace(new[] { new Hand.Pair { pos = new Vector2(1, 1) } });
+            Engine.Step();
+        }).Wait(5000));
+        Assert.Equal(new Vector3(1, 1, 0), hand.transform.position);
 
         voice.PlaySound();
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip == voice.sound && s.isPlaying);
