@@ -109,6 +109,7 @@ public class AreasTests
         Assert.Equal("2", a.text.text);
         Assert.True(c.colorsSelection[0].activeSelf);
         Paint(c);
+        Assert.True(MenuTests.Plays(Host.Main.goodAnswer) && MenuTests.Plays(c.currentDraw.sound));
         Assert.True(Engine.RunUntil(() => c.gameFinished, 4));
     }
 }

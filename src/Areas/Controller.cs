@@ -117,8 +117,13 @@ namespace Areas
             }
             else
             {
-                // When the iterations or the items run out, the last drawing is animated out and
-                // End runs.
+                // When the iterations or the items run out, the last drawing is answered, animated
+                // out and End runs.
+                if (draw != null)
+                {
+                    Answer(true);
+                    ManagerSound.PlayEffect(currentDraw.sound);
+                }
                 StartCoroutine(OutRoutine(draw, End));
             }
         }
