@@ -72,6 +72,9 @@ namespace Areas
             hand.gameObject.SetActive(false);
             StartCoroutine(Utils.ActionRoutine(durationAnimation, () =>
             {
+                // A player who painted an area during the intro has already destroyed the hand.
+                if (hand == null)
+                    return;
                 hand.gameObject.SetActive(true);
                 // The hint hand is shown only after the intro animation, moving from the first
                 // colour button to an area of colour 0.
