@@ -139,6 +139,15 @@ public class PaintTests
     });
 
     [Fact]
+    public void APaperStretchedWidePaintsUnderThePointer() => Small(() =>
+    {
+        Game.Load("Paint", () => { Build(); paper.transform.localScale = new Vector3(2, 1, 1); });
+        Press(120, 60, 120);
+        // 40 screen pixels right of the centre are 20 texture pixels on a paper shown twice as wide.
+        Assert.Equal(Color.red, paper.GetComponent<SpriteRenderer>().sprite.texture.GetPixel(100, 60));
+    });
+
+    [Fact]
     public void PhotoIsSavedOrShowsTheError() => Small(() =>
     {
         Game.Load("Paint", Build);

@@ -60,9 +60,9 @@ namespace Paint{
             pixelWidth = drawable_sprite.rect.width;
             pixelHeight = drawable_sprite.rect.height;
 
-            // Pixels per local unit, scaled by the object's x scale; with 100 pixels per unit this
-            // is 100 × localScale.x.
-            unitsToPixels = pixelWidth / drawable_sprite.bounds.size.x * this.transform.localScale.x;
+            // Pixels per local unit; InverseTransformPoint already removes the object's scale, so
+            // with 100 pixels per unit this is 100.
+            unitsToPixels = pixelWidth / drawable_sprite.bounds.size.x;
 
             // Build clean colour array
             clean_colours_array = new Color[(int)pixelWidth * (int)pixelHeight];
