@@ -89,7 +89,8 @@ public class PaintTests
         var s = c.stickerPrefab.AddComponent<Sticker>();
         s.image = Host.UI<Image>("Image", s.transform);
         s.actions = Host.UI("Actions", s.transform);
-        s.resizeChild = (RectTransform)Host.UI("Resize", s.actions.transform).transform;
+        s.resizeChild = (RectTransform)Host.UI("Resize", s.actions.transform, typeof(StickerResize)).transform;
+        s.resizeChild.GetComponent<StickerResize>().sticker = s;
         Host.UI<Button>("Close", s.actions.transform).onClick.AddListener(s.CloseCallback);
     }
 
@@ -127,6 +128,12 @@ public class PaintTests
         placed.GetComponentInChildren<Button>().onClick.Invoke();
         Assert.True(placed == null && c.stickerPrefab != null);
         Tap(sticker);
+        // A resize held still past the selection's two seconds still ends on release.
+        var resize = c.stickersParent.GetComponentInChildren<StickerResize>();
+        resize.OnBeginDrag(P());
+        Engine.Run(2.5f);
+        resize.OnEndDrag(P());
+        Assert.True(paper.enabled);
         Tap(back);
         Assert.Equal(back.sprite, c.background.sprite);
         Assert.Equal(Color.green, c.background.color);

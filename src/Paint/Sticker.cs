@@ -8,7 +8,7 @@ namespace Paint
 {
     /// <summary>
     /// Shows its action handles while selected; selection lapses after `timer` seconds without a
-    /// drag or press.
+    /// drag or press, and not while a resize is held.
     /// </summary>
     public class Sticker : MonoBehaviour, IPointerDownHandler, IBeginDragHandler, IDragHandler
     {
@@ -25,6 +25,7 @@ namespace Paint
         private float timer = 2;
 
         private float _timer;
+        private bool resizing;
         private Vector3 offset;
         private Vector3 start;
 
@@ -55,6 +56,7 @@ namespace Paint
                 return;
 
             controller.StartResizeSticker();
+            resizing = true;
 
             // Resize measures the pointer against the sticker's position at the start of the drag.
             start = transform.position;
@@ -65,6 +67,7 @@ namespace Paint
             if (!selected)
                 return;
 
+            resizing = false;
             controller.EndResizeSticker();
         }
 
@@ -131,13 +134,14 @@ namespace Paint
         }
 
         /// <summary>
-        /// Runs until _timer reaches timer; drag and resize reset _timer to extend the selection.
+        /// Runs until _timer reaches timer and no resize is held; drag and resize reset _timer to
+        /// extend the selection.
         /// </summary>
         private IEnumerator SelectRoutine()
         {
             _timer = 0;
 
-            while (_timer < timer)
+            while (_timer < timer || resizing)
             {
                 yield return null;
                 _timer += Time.deltaTime;
