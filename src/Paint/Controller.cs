@@ -103,7 +103,7 @@ namespace Paint
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape) && Singleton<Desplegable>.Instance != null)
             {
                 Singleton<Desplegable>.Instance.CallbackReturn();
                 return;
@@ -248,7 +248,8 @@ namespace Paint
             // UI and menu are hidden so the screenshot shows only the painting; the capture waits
             // for end of frame so the hidden UI is already off.
             canvas.enabled = false;
-            Singleton<Desplegable>.Instance.Hide();
+            if (Singleton<Desplegable>.Instance != null)
+                Singleton<Desplegable>.Instance.Hide();
 
             yield return new WaitForEndOfFrame();
 
@@ -257,7 +258,8 @@ namespace Paint
             camSprite = Sprite.Create(camText, new Rect(0, 0, camText.width, camText.height), new Vector2(0.5f, 0.5f));
 
             canvas.enabled = true;
-            Singleton<Desplegable>.Instance.Show();
+            if (Singleton<Desplegable>.Instance != null)
+                Singleton<Desplegable>.Instance.Show();
 
             Singleton<Fade>.Instance.FadeToWhite(Fade.Option.Additive, 0.1f, 0.1f, () => {
                 ManagerSound.PlayEffect(cameraFlashSound);
