@@ -253,6 +253,9 @@ namespace Paint
 
             yield return new WaitForEndOfFrame();
 
+            // The last photo, saved or not, is released before the new one replaces it.
+            Destroy(camSprite);
+            Destroy(camText);
             camText = ScreenCapture.CaptureScreenshotAsTexture();
             camText.LoadImage(camText.EncodeToPNG());
             camSprite = Sprite.Create(camText, new Rect(0, 0, camText.width, camText.height), new Vector2(0.5f, 0.5f));
