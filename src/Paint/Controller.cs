@@ -193,6 +193,7 @@ namespace Paint
             paper.UsingEraser = true;
             animator.Play("EraserSelect");
             BrushButton.Unselect();
+            StampButton.Unselect();
             eraserOutline.SetActive(true);
         }
 
