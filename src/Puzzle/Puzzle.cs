@@ -46,7 +46,7 @@ public void ShowPiece(int id)
         print(remainingPieces);
         grid.UpdateSize();
     }
-    ps.transform.position = sm.transform.position;
+    ps.transform.position = pieces[id].position;
     ps.Emit(42);
 }
 
