@@ -66,7 +66,7 @@ public class Controller : MonoBehaviour {
 
     void Update() 
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && Desplegable.Instance != null)
         {
             Desplegable.Instance.CallbackReturn();
             return;
