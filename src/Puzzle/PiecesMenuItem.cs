@@ -41,6 +41,13 @@ public class PiecesMenuItem : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         // Random sibling position shuffles the order of pieces in the scroll list.
         transform.SetSiblingIndex(Random.Range(0,transform.parent.childCount));
     }
+
+    // The piece's texture and sprite are made at runtime, so they go with the item.
+    void OnDestroy()
+    {
+        Destroy(spr);
+        Destroy(tex);
+    }
     
     
 
