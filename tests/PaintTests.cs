@@ -168,6 +168,12 @@ public class PaintTests
         string file = Assert.Single(Directory.GetFiles(Path.Combine(pictures, "Zalsavo"), "Zalsavo*.jpg"));
         var saved = new Texture2D(1, 1);
         Assert.True(saved.LoadImage(File.ReadAllBytes(file)) && saved.width == 160);
+        // A second photo the same day is kept beside the first.
+        System.Threading.Thread.Sleep(1000);
+        c.SaveDrawing();
+        Engine.Run(1);
+        c.SaveDrawingShowFotoCallbackAccept();
+        Assert.Equal(2, Directory.GetFiles(Path.Combine(pictures, "Zalsavo")).Length);
 
         Directory.Delete(pictures, true);
         File.WriteAllText(pictures, "");

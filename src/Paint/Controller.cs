@@ -276,9 +276,9 @@ namespace Paint
 
         public void SaveDrawingShowFotoCallbackAccept()
         {
-            // Slashes, spaces and colons are replaced so the date can be used as a file name. Only
-            // the day is used, so saves on the same day share a name.
-            string t = DateTime.Today.ToString();
+            // Slashes, spaces and colons are replaced so the date and time can be used as a file
+            // name; the time keeps a later save the same day from overwriting an earlier one.
+            string t = DateTime.Now.ToString();
             t = t.Replace('/', '-');
             t = t.Replace(' ', '_');
             t = t.Replace(':', '_');
