@@ -95,7 +95,7 @@ public class SumsTests
         Game.Load("Sums", Build);
         Listen(true);
         int z = Sum();
-        c.AddOne(); c.AddOne();
+        c.AddOne(); c.AddOne(); c.ResetAnswer();
         Engine.Run(2.1f);
         Assert.Equal(1, c.accumulatedAnswer);
         c.CheckAnswer();

@@ -207,6 +207,8 @@ namespace Sums {
 		}
 
 		public void ResetAnswer() {
+			if(accumulatedDisabled) return;
+
 			// With nothing loaded, the reset animation is skipped.
 			if(accumulatedAnswer == 0) return;
 
