@@ -16,7 +16,9 @@ public class LevelTests
         MenuTests.Click(MenuTests.two.gameObject);
         Assert.True(train.played.Count == played + 1 && train.lastState == "Koko");
         Assert.True(MenuTests.Plays(Host.Main.congratLevelVoice[0]));
+        Assert.True(c.gameFinished);
 
+        c = MenuTests.Sums();
         c.CheckAnswer();
         Assert.True(MenuTests.Plays(Host.Main.wrongAnswer));
         Engine.Run(0.2f);

@@ -73,10 +73,10 @@ public class MenuTests
         return sums;
     }
 
-    // Three right answers: the third goes past the two rounds and ends the level.
+    // Two right answers: the second ends the two rounds and the level.
     internal static void Finish()
     {
-        for (int i = 0; i < 3; i++) Click(two.gameObject);
+        for (int i = 0; i < 2; i++) Click(two.gameObject);
     }
 
     [Fact]

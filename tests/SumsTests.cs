@@ -125,7 +125,7 @@ public class SumsTests
             z = Sum();
         }
         Listen(false);
-        Assert.Equal(4, good);
+        Assert.Equal(3, good);
         Assert.True(c.gameFinished);
     }
 }

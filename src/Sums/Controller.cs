@@ -113,9 +113,8 @@ namespace Sums {
                 AddScore(1);
 				Answer(true);
 
-                // Ends only after currentLevel goes past lifes, which is one more correct answer
-                // than iterations.
-                if(currentLevel > lifes) {
+                // Ends when currentLevel reaches lifes, that is after iterations correct answers.
+                if(currentLevel >= lifes) {
                     End();
                 }
 			} else {
