@@ -122,5 +122,8 @@ public class CrosswordsTests
         Assert.All(cells.Cast<Grid>(), g => Assert.Equal(c.normalGridItem, g.GetComponent<Image>().sprite));
         Drag(Lines().First(IsWord));
         Assert.True(c.gameFinished);
+        c.Restart();
+        Engine.Step();
+        Assert.True(c == null && Level.instance is Controller);
     }
 }

@@ -105,7 +105,7 @@ namespace Crosswords
 
         protected override void Restart2()
         {
-            ManagerScenes.LoadScene("Colors");
+            ManagerScenes.LoadScene("Crosswords");
         }
 
         protected override void End2()
