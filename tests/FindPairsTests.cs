@@ -95,5 +95,9 @@ public class FindPairsTests
         Flip(p[0][0]);
         Flip(p[0][1]);
         Assert.Equal(10, c.score);
+        var old = c;
+        old.Restart();
+        Engine.Step();
+        Assert.True(old == null && Level.instance == c);
     }
 }

@@ -62,7 +62,7 @@ namespace FindPairs
 
         protected override void Restart2()
         {
-            ManagerScenes.LoadScene("Memory");
+            ManagerScenes.LoadScene("FindPairs");
         }
 
         /// <summary>
