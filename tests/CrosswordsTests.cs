@@ -73,7 +73,7 @@ public class CrosswordsTests
     [Fact]
     public void DraggingEachWordScoresAndDealsAGridUntilTheLifesRunOut()
     {
-        var c = Build(3);
+        var c = Build(2);
         var fs = Host.FinishScreen;
         int points = Host.Wallet.points;
         Assert.Equal(2, c.lifes);
@@ -86,7 +86,7 @@ public class CrosswordsTests
         Assert.Equal("jump", c.skelWilson.AnimationState.GetCurrent(0).Animation.Name);
         Engine.Run(1.5f);
         Assert.NotEqual(grid, Shown());
-        Assert.Equal(1 / 3f, c.progressBar.contentMask.fillAmount, 3);
+        Assert.Equal(1 / 2f, c.progressBar.contentMask.fillAmount, 3);
         var word = Lines().First(IsWord);
         word[0].PointerDownCallback();
         foreach (var g in word.Skip(1)) g.PointerEnterCallback();
@@ -107,7 +107,7 @@ public class CrosswordsTests
     [Fact]
     public void ADragNotStraightOrNotTheWordAnswersWrong()
     {
-        var c = Build(2);
+        var c = Build(1);
         Engine.Run(1.5f);
         int wrong = 0;
         Level.LevelEvent count = l => wrong++;

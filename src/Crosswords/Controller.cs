@@ -115,7 +115,6 @@ namespace Crosswords
 
         private void nextLevel()
         {
-            Hit();
             // Moves up at most one level per word, and only when the answers strictly exceed the
             // next threshold.
             if (currentLevel < levelGridSize.Length -1 && correctAnswers > (int) levelGridSize[currentLevel + 1].x)
@@ -345,6 +344,7 @@ namespace Crosswords
             var showPoints = Utils.UI2world(solutionImages[1].rectTransform);
             Wallet.instance.ScorePoints(showPoints, pointsWord,0);
             Wallet.instance.StarsExplosion(42, Camera.main.ScreenToWorldPoint(Input.mousePosition));
+            Hit();
             nextLevel();
         }
 
