@@ -115,6 +115,7 @@ public class CrosswordsTests
         Drag(Lines().First(l => !IsWord(l)));
         Drag(Lines().First(IsWord).Take(2).ToArray());
         Drag(cells[0, 0], cells[0, 1], cells[1, 2]);
+        background.PointerUpCallback();
         Level.OnAnswerWrong -= count;
         Assert.Equal(3, wrong);
         Assert.Equal(0, c.score);

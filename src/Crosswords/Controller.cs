@@ -298,6 +298,8 @@ namespace Crosswords
         {
             if(gameFinished)
                 return;
+            if (!_drawing)
+                return;
             
             ClearAllActiveGrids();
 
