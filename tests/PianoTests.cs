@@ -53,6 +53,13 @@ public class PianoTests
         return true;
     }
 
+    // Hits the next notes of the song, lets the rest fall and waits for the lose screen.
+    static void Lose(int hits)
+    {
+        for (int i = 0; i < hits; i++) Assert.True(Press(0.25f));
+        Assert.True(Engine.RunUntil(() => c.loseScreen.activeSelf, 15));
+    }
+
     static int Anims() { return c.keys.Sum(k => k.GetComponent<Animator>().played.Count(s => s == "Key_Anim")); }
 
     [Fact]
@@ -60,17 +67,19 @@ public class PianoTests
     {
         Build();
         c.StartSong();
-        Assert.True(Engine.RunUntil(() => c.loseScreen.activeSelf, 15));
+        Lose(2);
+        Engine.Run(3.1f);
+        Lose(1);
         Engine.Run(3.1f);
         Assert.False(c.loseScreen.activeSelf);
         Assert.True(Engine.RunUntil(() => c.activeNotes.Count > 0, 2));
 
         FinishScreen f = Host.FinishScreen;
-        int hits = 0;
+        int hits = 0, anims = Anims();
         while (Press(0.25f)) hits++;
         Assert.True(hits > 10);
         Assert.False(c.loseScreen.activeSelf);
-        Assert.Equal(2 * hits, Anims());
+        Assert.Equal(anims + 2 * hits, Anims());
         Assert.True(Engine.RunUntil(() => Host.FinishScreen != f, 5));
     }
 

@@ -96,6 +96,8 @@ namespace Piano{
             Debug.Log("Restarting game...");
             loseScreen.SetActive(false);
             songIndex = Random.Range(0, songsHolder.songs.Count);
+            _score = 0;
+            progressBar.SetAmount(0);
             LockPiano(false);
             StartCoroutine(PlayGame());
         }
