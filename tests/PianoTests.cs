@@ -53,11 +53,16 @@ public class PianoTests
         return true;
     }
 
-    // Hits the next notes of the song, lets the rest fall and waits for the lose screen.
-    static void Lose(int hits)
+    // Waits out a lose screen, hits the first notes of the song, lets the rest fall and waits for
+    // the lose screen; the number of notes dealt.
+    static int Lose(int hits)
     {
-        for (int i = 0; i < hits; i++) Assert.True(Press(0.25f));
-        Assert.True(Engine.RunUntil(() => c.loseScreen.activeSelf, 15));
+        return Game.Logged(() =>
+        {
+            Assert.True(Engine.RunUntil(() => !c.loseScreen.activeSelf, 4));
+            for (int i = 0; i < hits; i++) Assert.True(Press(0.25f));
+            Assert.True(Engine.RunUntil(() => c.loseScreen.activeSelf, 15));
+        }).Count(l => l.StartsWith("Creating note"));
     }
 
     static int Anims() { return c.keys.Sum(k => k.GetComponent<Animator>().played.Count(s => s == "Key_Anim")); }
@@ -67,9 +72,9 @@ public class PianoTests
     {
         Build();
         c.StartSong();
-        Lose(2);
-        Engine.Run(3.1f);
-        Lose(1);
+        int first = Lose(2), notes;
+        do notes = Lose(1); while (notes == first);
+        Assert.Equal(5f / notes, c.progressBar.contentMask.fillAmount, 3);
         Engine.Run(3.1f);
         Assert.False(c.loseScreen.activeSelf);
         Assert.True(Engine.RunUntil(() => c.activeNotes.Count > 0, 2));

@@ -96,6 +96,7 @@ namespace Piano{
             Debug.Log("Restarting game...");
             loseScreen.SetActive(false);
             songIndex = Random.Range(0, songsHolder.songs.Count);
+            scorePerNote = 5f / songsHolder.songs[songIndex].notes.Count;
             _score = 0;
             progressBar.SetAmount(0);
             LockPiano(false);
