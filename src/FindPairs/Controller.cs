@@ -91,9 +91,8 @@ namespace FindPairs
                 }
 
                 yield return null;
-                // Progress is measured against cameraValues.Length, so the bar only reaches 1
-                // correctly if it matches levels.Length.
-                bar.SetAmount((float)currentLevel / (float)cameraValues.Length);
+                // Progress is the fraction of levels done, whatever the number of camera values.
+                bar.SetAmount((float)currentLevel / (float)levels.Length);
                 currentLevel++;
             }
         }
