@@ -237,8 +237,7 @@ namespace FindPairs
         }
 
         /// <summary>
-        /// Eases from the camera's current size and position. The loop stops before timer/time
-        /// reaches 1, so the last frame may fall just short of the target.
+        /// Eases from the camera's current size and position; the last frame reaches the target.
         /// </summary>
         IEnumerator CameraZoomOut(float time, CameraValues value, Action a = null)
         {
@@ -250,9 +249,9 @@ namespace FindPairs
             while(timer < time)
             {
                 yield return null;
+                timer += Time.deltaTime;
                 cam.orthographicSize = Mathf.Lerp(_size, value.size, timer / time);
                 pos.position = Vector3.Lerp(_position, value.position, timer / time);
-                timer += Time.deltaTime;
             }
 
             if(a != null)
