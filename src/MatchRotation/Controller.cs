@@ -101,12 +101,12 @@ private void buildPieces()
             //si pasa esto tengo q achatar o agradar la textura actual
             int diffPixels = (int)(modelRelation*height) - width;
             Texture2D tex = new Texture2D(width + diffPixels, height);
-            // With an odd diffPixels the last column stays unfilled because of integer division.
+            // With an odd diffPixels the right band is one column wider than the left one.
             int diffPixels2 = diffPixels / 2;
-            Color[] colores = Utils.ColoredArray(fillColor, diffPixels2 * height);
+            Color[] colores = Utils.ColoredArray(fillColor, (diffPixels - diffPixels2) * height);
             tex.SetPixels(0, 0, diffPixels2, height, colores);
             tex.SetPixels(diffPixels2, 0, t.width, t.height, fotoAcolorar);
-            tex.SetPixels(t.width + diffPixels2, 0, diffPixels2, height, colores);
+            tex.SetPixels(t.width + diffPixels2, 0, diffPixels - diffPixels2, height, colores);
             tex.Apply();
             t = tex;
         }
@@ -117,10 +117,10 @@ private void buildPieces()
             Texture2D tex = new Texture2D(width, height + diffPixels);
             int diffPixels2 = diffPixels / 2;
  
-            Color[] colores = Utils.ColoredArray(fillColor, diffPixels2 * width);
+            Color[] colores = Utils.ColoredArray(fillColor, (diffPixels - diffPixels2) * width);
             tex.SetPixels(0, 0, width, diffPixels2, colores);
             tex.SetPixels(0, diffPixels2, t.width, t.height, fotoAcolorar);
-            tex.SetPixels(0, t.height + diffPixels2, width, diffPixels2, colores);
+            tex.SetPixels(0, t.height + diffPixels2, width, diffPixels - diffPixels2, colores);
             tex.Apply();
             t = tex;
         }
