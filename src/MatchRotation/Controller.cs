@@ -209,7 +209,7 @@ public void rotateSingle(int index)
     answers[index] ++;
     answers[index] %= 4;
     ManagerSound.PlayEffect(pieceSound);
-    StartCoroutine(rotateSingleAnimation(index));
+    StartCoroutine(rotateSingleAnimation(index, wrong == 0));
     PlaceHand();
     
 }
@@ -232,7 +232,7 @@ void PlaceHand()
     }
 }
 
-IEnumerator rotateSingleAnimation(int index)
+IEnumerator rotateSingleAnimation(int index, bool solved)
 {
     Transform single = divisions[index].transform;
     Quaternion rot1 = single.rotation;
@@ -246,8 +246,8 @@ IEnumerator rotateSingleAnimation(int index)
     }
     single.rotation = rot2;
 
-    // Checked after the animation so the last turn is seen before the level ends.
-    if(wrong == 0)
+    // Only the turn that solved the picture ends it, after its animation so the last turn is seen.
+    if(solved)
     {
         Wallet.instance.ScorePoints(pointsPuzzle);
         AddScore(pointsPuzzle);
