@@ -273,9 +273,9 @@ public class Desplegable : Singleton<Desplegable>
 		Options(true);
 
 		// Stops three sound types before leaving for the menu scene.
-		ManagerSound.StopType(4, 1);
-		ManagerSound.StopType(2, 1);
-		ManagerSound.StopType(1, 1);
+		ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND, 1);
+		ManagerSound.StopType(ManagerSound.SoundType.EFFECT, 1);
+		ManagerSound.StopType(ManagerSound.SoundType.NARRATION, 1);
 
 		Transition.Instance.GoToScene("Menu");
 	}

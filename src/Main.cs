@@ -112,8 +112,8 @@ public class Main : Singleton<Main>
         if (level == null)
             return;
         
-        ManagerSound.StopType(4, 0f);
-        ManagerSound.StopType(1, 0f);
+        ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND, 0f);
+        ManagerSound.StopType(ManagerSound.SoundType.NARRATION, 0f);
 
         ManagerSound.PlayBackground(level.backgroundSound);
         ManagerSound.PlayNarration(level.instructionSound);
@@ -126,8 +126,8 @@ public class Main : Singleton<Main>
         if (level == null)
             return;
         
-        ManagerSound.StopType(4, 0f);
-        ManagerSound.StopType(1, 0f);
+        ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND, 0f);
+        ManagerSound.StopType(ManagerSound.SoundType.NARRATION, 0f);
 
         // Unlike a first start, a restart does not replay the instruction narration.
         ManagerSound.PlayBackground(level.backgroundSound);
@@ -152,10 +152,10 @@ public class Main : Singleton<Main>
         if (level == null)
             return;
         
-        ManagerSound.StopType(4, 0f);
-        // Types 2 and 1 fade over one second while type 4 stops immediately.
-        ManagerSound.StopType(2, 1f);
-        ManagerSound.StopType(1, 1f);
+        ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND, 0f);
+        // Effects and narrations fade over one second while the background stops immediately.
+        ManagerSound.StopType(ManagerSound.SoundType.EFFECT, 1f);
+        ManagerSound.StopType(ManagerSound.SoundType.NARRATION, 1f);
 
         ManagerSound.PlayNarration(endLevelVoice[UnityEngine.Random.Range(0, endLevelVoice.Length)]);
         AnalyticsEvent.LevelComplete(ManagerScenes.activeScene);

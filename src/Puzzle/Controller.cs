@@ -96,7 +96,7 @@ public class Controller : MonoBehaviour {
     public void Play()
     {
         MenuActive(false);
-        ManagerSound.StopType(4);
+        ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND);
         // difficulty indexes puzzlePrefabs directly, so the slider range must match the prefab
         // count.
         puzzle = Instantiate(puzzlePrefabs[difficulty]).GetComponent<Puzzle>();

@@ -148,10 +148,10 @@ public class Controller : Level {
         // hand.
         if(!firstAnswer)
         {
-            ManagerSound.StopType(4);
+            ManagerSound.StopType(ManagerSound.SoundType.BACKGROUND);
             firstAnswer = true;
             enemy.speed = enemySpeed;
-            trainSoundSource = ManagerSound.PlaySound(trainSound, true, 1, 1, 2);
+            trainSoundSource = ManagerSound.PlaySound(trainSound, true, 1, 1, ManagerSound.SoundType.EFFECT);
             if(hand != null)
             {
                 print("destroy hand");

@@ -109,7 +109,7 @@ namespace Tamagochi
             controller.tool.GetComponent<SpriteRenderer>().sprite = toolSprite;
 
             if (gameObject.name == "MangueraStep")
-                ManagerSound.PlaySound(soundStart, true, 1, 1, 2);
+                ManagerSound.PlaySound(soundStart, true, 1, 1, SoundType.EFFECT);
 
             ManagerSound.PlayEffect(soundStart);
             if (actionType == ActionType.ACTION_STAY)
@@ -231,7 +231,7 @@ namespace Tamagochi
                     emission.enabled = true;
                 }
 
-                ManagerSound.PlaySound(soundStart, true, 1, 1, 2);
+                ManagerSound.PlaySound(soundStart, true, 1, 1, SoundType.EFFECT);
             }
         }
 
