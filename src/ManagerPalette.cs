@@ -47,7 +47,7 @@ public static class ManagerPalette
 
     /// <summary>
     /// Inputs are percentages from 0 to 100, and each channel is (1 - ink) * (1 - k). For example,
-    /// c 0, m 100, y 100, k 0 gives pure red. The locals g, b and a hold red, green and blue.
+    /// c 0, m 100, y 100, k 0 gives pure red.
     /// </summary>
     public static Color CMYK2Color(int c, int m, int y, int k)
     {
@@ -56,12 +56,12 @@ public static class ManagerPalette
         float yPercent = (float)y / 100;
         float kPercent = (float)k / 100;
 
-        float r = 1 - kPercent;
-        float g = (1 - cPercent) * r;
-        float b = (1 - mPercent) * r;
-        float a = (1 - yPercent) * r;
+        float white = 1 - kPercent;
+        float r = (1 - cPercent) * white;
+        float g = (1 - mPercent) * white;
+        float b = (1 - yPercent) * white;
 
-        return new Color(g, b, a, 1);
+        return new Color(r, g, b, 1);
     }
 
     /// <summary>
