@@ -177,7 +177,6 @@ public class Desplegable : Singleton<Desplegable>
 
 	public void OnDataLoad(System.Object o)
 	{
-		User userInfo = (User) o;
 		lenguageText.GetComponent<AutotranslatedText>().UpdateText();
 	}
 

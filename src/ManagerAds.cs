@@ -153,20 +153,18 @@ public class ManagerAds : MonoBehaviour, IInterstitialAdListener, IRewardedVideo
         if (!ManagerUser.UserInfo.Advertisment)
             return false;
         
-        bool sw = false;
-
         //Analytics
         AnalyticsEvent.AdStart(false);
 
         //Appodeal
         Debug.Log("Gonna show Appodeal interstitial");
-        sw = Appodeal.show (Appodeal.INTERSTITIAL, placement);
-        Debug.Log(sw);
+        bool shown = Appodeal.show (Appodeal.INTERSTITIAL, placement);
+        Debug.Log(shown);
 
         // The cooldown starts whether or not show returned true.
         instance.StartCoroutine(instance.InterstitialTimer());
 
-        return sw;
+        return shown;
     }
 
     /// <summary>
@@ -320,8 +318,6 @@ public class ManagerAds : MonoBehaviour, IInterstitialAdListener, IRewardedVideo
     /// </summary>
     void GetReward()
     {
-        int startMoney = ManagerMoney.getMoney();
-
         Wallet.instance.ScorePoints(videoReward, 0.0f);
 
         Debug.Log("Reward gained: " + videoReward);
