@@ -92,7 +92,7 @@ namespace FindPairs
 
                 yield return null;
                 // Progress is the fraction of levels done, whatever the number of camera values.
-                bar.SetAmount((float)currentLevel / (float)levels.Length);
+                bar.SetAmount((float)currentLevel / levels.Length);
                 currentLevel++;
             }
         }

@@ -87,7 +87,7 @@ private void buildPieces()
     //relacion de aspecto de la texttura (x/y)
     int width = t.width;
     int height = t.height;
-    float aspecto = (float)width/(float)height;
+    float aspecto = (float)width/height;
     
     print("nextText sizes: " + width + ", " + height + ", " + aspecto);
 
@@ -265,7 +265,7 @@ IEnumerator rotateSingleAnimation(int index, bool solved)
             currentLevel ++;
             if(currentLevel == 1 && hand != null)
                 Destroy(hand.gameObject);
-            bar.SetAmount((float)currentLevel / (float)levels);
+            bar.SetAmount((float)currentLevel / levels);
         }
     }
 }

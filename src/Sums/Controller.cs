@@ -176,7 +176,7 @@ namespace Sums {
 			if(accumulatedAnswer == operation.z) {
 				currentLevel++;
 				// Progress is the fraction of rounds solved, for example 2 / 4 fills half the bar.
-				bar.SetAmount((float)currentLevel / (float) iterations);
+				bar.SetAmount((float)currentLevel / iterations);
 
 				Answer(true);
 				Hit();

@@ -66,7 +66,7 @@ namespace Tracing
 			}
 
 			// One shared hand is parented under itemParent and reused for every shape.
-			handInstance = Instantiate(handPrefab, itemParent) as GameObject;
+			handInstance = Instantiate(handPrefab, itemParent);
 			handInstance.SetActive(false);
 
 			Next();
@@ -141,7 +141,7 @@ namespace Tracing
 
 		private void LoadItem(GameObject item)
 		{
-			GameObject itemGo = Instantiate(item, itemParent) as GameObject;
+			GameObject itemGo = Instantiate(item, itemParent);
 			Form itemForm = itemGo.GetComponent<Form>();
 			itemForm.Init();
 			itemForm.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
