@@ -43,10 +43,10 @@ namespace Crosswords
         public int pointsLevel;
         public int pointsWord;
 
-        private int _i;
-        private int _j;
-        private int _ii;
-        private int _jj;
+        private int startI;
+        private int startJ;
+        private int endI;
+        private int endJ;
         private bool _drawing;
 
         private System.Collections.Generic.List<int> solution = new System.Collections.Generic.List<int>();
@@ -229,10 +229,10 @@ namespace Crosswords
         {
             if(gameFinished)
                 return;
-            _i = gc.i;
-            _j = gc.j;
-            _ii = gc.i;
-            _jj = gc.j;
+            startI = gc.i;
+            startJ = gc.j;
+            endI = gc.i;
+            endJ = gc.j;
             _drawing= true;
             activeGrids.Add(gc);
             gc.Mark();
@@ -245,8 +245,8 @@ namespace Crosswords
             if (!_drawing)
                 return;
 
-            _ii = gc.i;
-            _jj = gc.j;
+            endI = gc.i;
+            endJ = gc.j;
 
             // Going back over a marked cell shortens the path to that cell and clears all cells
             // after it.
@@ -286,7 +286,7 @@ namespace Crosswords
 
                 for (var l = 1; l <= length; l++)
                 {
-                    Grid grid = gridScripts[_i + l * i, _j + l * j];
+                    Grid grid = gridScripts[startI + l * i, startJ + l * j];
                     grid.Mark();
                     activeGrids.Add(grid);
                 }
@@ -317,7 +317,7 @@ namespace Crosswords
 
             for (var l = 0; l <= length; l++)
             {
-                int id = gridScripts[_i+l*i, _j+l*j].id;
+                int id = gridScripts[startI+l*i, startJ+l*j].id;
                 if (id != solution[l])
                 {
                     Answer(false);
@@ -357,28 +357,28 @@ namespace Crosswords
         void Direction(out int i, out int j, out int length)
         {
             i = j = length = 0;
-            if (_i == _ii)
+            if (startI == endI)
             {
                 i = 0;
-                length = _jj - _j;
+                length = endJ - startJ;
                 j = length > 0 ? 1 : -1;
             }
-            else if (_j == _jj)
+            else if (startJ == endJ)
             {
                 j = 0;
-                length = _ii - _i;
+                length = endI - startI;
                 i = length > 0 ? 1 : -1;
             }
-            else if (Mathf.Abs(_ii - _i) == Mathf.Abs(_jj - _j))
+            else if (Mathf.Abs(endI - startI) == Mathf.Abs(endJ - startJ))
             {
-                i = (_ii - _i);
+                i = (endI - startI);
                 // Dividing by the absolute value gives a step of +1 or -1.
                 i = Mathf.Abs(i)/i;
 
-                j = (_jj - _j);
+                j = (endJ - startJ);
                 j = Mathf.Abs(j)/j;
 
-                length = (_jj - _j);
+                length = (endJ - startJ);
             }
 
             length = Mathf.Abs(length);

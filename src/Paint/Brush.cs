@@ -28,11 +28,11 @@ namespace Paint
 
             for(int j = 0; j < size; j++)
             {
-                int __j = Mathf.RoundToInt((float)j / size * (original.Count - 1));
+                int originalJ = Mathf.RoundToInt((float)j / size * (original.Count - 1));
                 for (int i = 0; i < size; i++)
                 {
-                    int __i = Mathf.RoundToInt((float)i / size * (original[0].array.Length - 1));
-                    mat[j, i] = original[__j].array[__i];
+                    int originalI = Mathf.RoundToInt((float)i / size * (original[0].array.Length - 1));
+                    mat[j, i] = original[originalJ].array[originalI];
                 }
             }
 
